@@ -12,6 +12,8 @@ using Microsoft.Win32;
 using System.Collections.ObjectModel;
 using System.Windows.Data;
 using System.Diagnostics;
+using System.IO;
+using ExcelDataReader;
 
 namespace Simpler.Tenpin.Sprint.DataPanels
 {
@@ -90,6 +92,57 @@ namespace Simpler.Tenpin.Sprint.DataPanels
             // Saves the whole list, including bowlers that were already there before the import.
             DataService.SaveBowlers(bowlers);
             Mouse.OverrideCursor = Cursors.Arrow;
+        }
+
+        /// <summary>
+        /// Imports one bowler a row from the first sheet of an .xlsx file. The first row names the
+        /// columns (Firstname, Surname, Membership, Average, Gender, Rank); reading stops after two
+        /// blank rows.
+        /// </summary>
+        private void xlimport_click(object sender, RoutedEventArgs e)
+        {
+            dialog.Filter = "Excel files (*.xlsx)|*.xlsx|All files (*.*)|*.*";
+            if (dialog.ShowDialog() != true || string.IsNullOrEmpty(dialog.FileName)) return;
+
+            Mouse.OverrideCursor = Cursors.Wait;
+            sw.Restart();
+            var imported = new List<BowlerViewModel>();
+            using (var stream = File.Open(dialog.FileName, FileMode.Open, FileAccess.Read))
+            using (var reader = ExcelReaderFactory.CreateOpenXmlReader(stream))
+            {
+                List<string> columns = null;
+                blankCount = 0;
+                while (blankCount < 2 && reader.Read())
+                {
+                    var cells = Enumerable.Range(0, reader.FieldCount).Select(i => Convert.ToString(reader.GetValue(i)).Trim()).ToList();
+                    if (columns == null)
+                    {
+                        columns = cells.Select(x => x.Replace(" ", string.Empty).ToLower()).ToList();
+                        continue;
+                    }
+                    if (cells.All(string.IsNullOrEmpty))
+                    {
+                        blankCount++;
+                        continue;
+                    }
+                    blankCount = 0;
+                    Func<string, string> cell = name => columns.IndexOf(name) < 0 ? string.Empty : cells[columns.IndexOf(name)];
+                    int average, rank;
+                    imported.Add(new BowlerViewModel
+                    {
+                        Firstname = cell("firstname"),
+                        Surname = cell("surname"),
+                        Membership = cell("membership"),
+                        EnteringAvg = int.TryParse(cell("average"), out average) ? average : 0,
+                        Rank = int.TryParse(cell("rank"), out rank) ? rank : (int?)null,
+                        Gender = cell("gender").StartsWith("F", StringComparison.OrdinalIgnoreCase) || cell("gender") == "1" ? Gender.Female : Gender.Male
+                    });
+                }
+            }
+            DataService.SaveBowlers(imported);
+            this.dataGrid.ItemsSource = bowlers = DataService.GetBowlers();
+            Mouse.OverrideCursor = Cursors.Arrow;
+            App.MainDockWindow.UpdateStatus(string.Format("{0} bowlers imported in {1:n1} seconds", imported.Count, sw.Elapsed.TotalSeconds));
         }
 
         private void add_click(object sender, RoutedEventArgs e)

@@ -304,7 +304,7 @@ namespace Simpler.Tenpin.Sprint.Transports
             };
         }
 
-        public static ObservableCollection<ViewModels.GameViewModel> ToTransportList(this IEnumerable<Data.Game> objs, int hpg)
+        public static ObservableCollection<ViewModels.GameViewModel> ToTransportList(this IEnumerable<Data.Game> objs, int hpg = 0)
         {
             if (objs == null) return new ObservableCollection<ViewModels.GameViewModel>();
 
