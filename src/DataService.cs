@@ -356,7 +356,7 @@ namespace Simpler.Tenpin.Sprint
 						}
 					}
 					if (subName == "Calculation")
-						meta.Calculation = subNode.Value;
+						meta.Calculation = subNode.InnerText;
 
 					// Changes are submitted after each child node, so a failure partway through
 					// leaves earlier draws installed.

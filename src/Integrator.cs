@@ -254,6 +254,7 @@ namespace Simpler.Tenpin.Sprint
             {
                 model.Objectives.Add(DataService.GetObjectiveStandings(o.Id));
             }
+            TenpinResultsWebAPI.PostAsync(model, "SprintData/PostSprintData");
             if (OnScrapeCompleted != null)
             {
                 OnScrapeCompleted(LEAGUECODE);
@@ -589,6 +590,7 @@ namespace Simpler.Tenpin.Sprint
             {
                 model.Objectives.Add(DataService.GetObjectiveStandings(o.Id));
             }
+            TenpinResultsWebAPI.PostAsync(model, "SprintData/PostSprintData");
             if (OnScrapeCompleted != null)
             {
                 OnScrapeCompleted(code);

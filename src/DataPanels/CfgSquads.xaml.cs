@@ -123,6 +123,17 @@ namespace Simpler.Tenpin.Sprint.DataPanels
       Mouse.OverrideCursor = null;
     }
 
+    private void createGames_click(object sender, RoutedEventArgs e)
+    {
+      var selectedSquad = (SquadViewModel)dataGrid.SelectedItem;
+      if (selectedSquad == null) return;
+      Mouse.OverrideCursor = Cursors.Wait;
+      // Games follow the squad's lane draw; with no draw each bowler gets the squad's default games.
+      DataService.CreateGames(selectedSquad.Id);
+      Mouse.OverrideCursor = null;
+			App.MainDockWindow.UpdateStatus("Games created for " + selectedSquad.Title);
+    }
+
     private void laneCards_click(object sender, RoutedEventArgs e)
     {
       Mouse.OverrideCursor = Cursors.Wait;
