@@ -34,6 +34,7 @@ namespace System.Data.SqlServerCe
 		public override object GetValue(int ordinal) { return inner.GetValue(ordinal); }
 		public override int GetValues(object[] values) { return inner.GetValues(values); }
 		public override IEnumerator GetEnumerator() { return new DbEnumerator(this); }
+		public override DataTable GetSchemaTable() { return inner.GetSchemaTable(); }
 
 		public override bool GetBoolean(int ordinal) { return Convert.ToBoolean(GetValue(ordinal), CultureInfo.InvariantCulture); }
 		public override byte GetByte(int ordinal) { return Convert.ToByte(GetValue(ordinal), CultureInfo.InvariantCulture); }

@@ -1,6 +1,11 @@
 using System;
+using System.Data.SqlServerCe;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using Simpler.Tenpin.Integration;
+using Simpler.Tenpin.Sprint.Data;
+using Simpler.Tenpin.Sprint.ViewModels;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -24,8 +29,9 @@ namespace System.Windows.Resources
 namespace Simpler.Tenpin.Sprint.Tests
 {
 	/// <summary>
-	/// Each test opens a fresh event file in the program's data folder, as the splash screen does,
-	/// and removes it afterwards. DataService is static, so tests run one at a time.
+	/// Each test makes a fresh event file in the program's data folder as a new event does (the
+	/// data context creates the database), opens it as the splash screen does, and removes it
+	/// afterwards. DataService is static, so tests run one at a time.
 	/// </summary>
 	public abstract class EventFileTest : IDisposable
 	{
@@ -44,12 +50,56 @@ namespace Simpler.Tenpin.Sprint.Tests
 		private void Open()
 		{
 			FileName = DataService.DBPATH + "test-" + Guid.NewGuid().ToString("N") + ".sdf";
+			using (var ctx = OpenContext())
+				ctx.CreateDatabase();
 			DataService.OpenFile(FileName);
 		}
 
 		public void Dispose()
 		{
 			File.Delete(FileName);
+		}
+
+		/// <summary>
+		/// A data context of the test's own on the event file, for what no screen writes (lane draws).
+		/// </summary>
+		protected SprintDataDataContext OpenContext()
+		{
+			return new SprintDataDataContext(new SqlCeConnection("Data Source=" + FileName));
+		}
+
+		protected static int NewObjective(ObjectivesViewModel objective)
+		{
+			DataService.SaveObjective(objective);
+			return DataService.GetObjectives().Single(x => x.Title == objective.Title).Id;
+		}
+
+		protected static int NewSquad(string code, int games, params int[] objectives)
+		{
+			var squad = new SquadViewModel { Code = code, Title = "Squad " + code, Start = new DateTime(2026, 3, 1), GameCount = games, LeftLane = 1, RightLane = 10 };
+			squad.Objectives.AddRange(objectives);
+			DataService.SaveSquad(squad);
+			return DataService.GetSquads().Single(x => x.Code == code).Id;
+		}
+
+		protected static int NewBowler(string firstname, Gender gender, int average, params int[] squads)
+		{
+			var bowler = new BowlerViewModel { Firstname = firstname, Surname = "Test", Gender = gender, EnteringAvg = average };
+			foreach (int squad in squads)
+				bowler.Squads.Add(squad);
+			DataService.SaveBowler(bowler);
+			return DataService.GetBowlers().Single(x => x.Firstname == firstname).BowlerId;
+		}
+
+		/// <summary>
+		/// Enters a bowler's scratch scores in a squad as the score entry screen does.
+		/// </summary>
+		protected static void Score(int squad, int bowler, params int?[] scratch)
+		{
+			var games = DataService.GetBowlerGamesInSquad(squad).Single(x => x.BowlerId == bowler).Games.OrderBy(x => x.GameNo).ToList();
+			for (int i = 0; i < scratch.Length; i++)
+				games[i].Scratch = scratch[i];
+			DataService.SaveScores(games);
 		}
 	}
 }
