@@ -1251,7 +1251,9 @@ namespace Simpler.Tenpin.Sprint
 				else
 					bower.Rank = ret.Bowlers.Count(x => ((bower.Total > 0 && x.Total > 0) ? ((double)x.Total/((x.CarryGames ?? 0) + x.Games.Count(y=>y.Scratch > 0))) > ((double)bower.Total/((bower.CarryGames ?? 0) + bower.Games.Count(z=>z.Scratch>0))) : x.Total > bower.Total) && 
 																	 (x.Gender == bower.Gender || !objective.IsGenderSplit)) + 1;
-
+			}
+			foreach (var bower in ret.Bowlers)
+			{
 				// Flags bowlers whose rank is shared within their ranking group. Only these
 				// bowlers go through the tie-break below.
 				bower.IsRankEqual = ret.Bowlers.Count(x => x.Rank == bower.Rank && (x.Gender == bower.Gender || !objective.IsGenderSplit)) > 1;

@@ -29,12 +29,44 @@ namespace System.Data.SqlServerCe
 		public override string GetName(int ordinal) { return inner.GetName(ordinal); }
 		public override int GetOrdinal(string name) { return inner.GetOrdinal(name); }
 		public override string GetDataTypeName(int ordinal) { return inner.GetDataTypeName(ordinal); }
-		public override Type GetFieldType(int ordinal) { return inner.GetFieldType(ordinal); }
+		public override Type GetFieldType(int ordinal) { return CeType(inner.GetFieldType(ordinal)); }
 		public override bool IsDBNull(int ordinal) { return inner.IsDBNull(ordinal); }
-		public override object GetValue(int ordinal) { return inner.GetValue(ordinal); }
-		public override int GetValues(object[] values) { return inner.GetValues(values); }
+		public override int GetValues(object[] values)
+		{
+			int count = Math.Min(values.Length, FieldCount);
+			for (int i = 0; i < count; i++)
+				values[i] = GetValue(i);
+			return count;
+		}
+
+		/// <summary>
+		/// SQLite keeps integers as Int64 (identity keys among them); SQL CE's are Int32.
+		/// </summary>
+		public override object GetValue(int ordinal)
+		{
+			object value = inner.GetValue(ordinal);
+			if (value is long && (long)value >= int.MinValue && (long)value <= int.MaxValue)
+				return (int)(long)value;
+			return value;
+		}
 		public override IEnumerator GetEnumerator() { return new DbEnumerator(this); }
-		public override DataTable GetSchemaTable() { return inner.GetSchemaTable(); }
+
+		/// <summary>
+		/// LINQ to SQL buffers results in a DataTable built from this schema, so it names the types
+		/// SQL CE would: Int32 for SQLite's Int64 and, for the program's numeric points, Double.
+		/// </summary>
+		public override DataTable GetSchemaTable()
+		{
+			DataTable schema = inner.GetSchemaTable();
+			foreach (DataRow row in schema.Rows)
+				row["DataType"] = CeType((Type)row["DataType"]);
+			return schema;
+		}
+
+		private static Type CeType(Type type)
+		{
+			return type == typeof(long) ? typeof(int) : type == typeof(decimal) ? typeof(double) : type;
+		}
 
 		public override bool GetBoolean(int ordinal) { return Convert.ToBoolean(GetValue(ordinal), CultureInfo.InvariantCulture); }
 		public override byte GetByte(int ordinal) { return Convert.ToByte(GetValue(ordinal), CultureInfo.InvariantCulture); }

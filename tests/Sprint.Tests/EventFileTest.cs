@@ -68,38 +68,51 @@ namespace Simpler.Tenpin.Sprint.Tests
 			return new SprintDataDataContext(new SqlCeConnection("Data Source=" + FileName));
 		}
 
-		protected static int NewObjective(ObjectivesViewModel objective)
+		/// <summary>
+		/// Opens the event file again, as a restart does. Mono's LINQ to SQL gives entities inserted
+		/// through a context no deferred loading, so the helpers below reopen after they write.
+		/// </summary>
+		protected void Reopen()
+		{
+			DataService.OpenFile(FileName);
+		}
+
+		protected int NewObjective(ObjectivesViewModel objective)
 		{
 			DataService.SaveObjective(objective);
+			Reopen();
 			return DataService.GetObjectives().Single(x => x.Title == objective.Title).Id;
 		}
 
-		protected static int NewSquad(string code, int games, params int[] objectives)
+		protected int NewSquad(string code, int games, params int[] objectives)
 		{
 			var squad = new SquadViewModel { Code = code, Title = "Squad " + code, Start = new DateTime(2026, 3, 1), GameCount = games, LeftLane = 1, RightLane = 10 };
 			squad.Objectives.AddRange(objectives);
 			DataService.SaveSquad(squad);
+			Reopen();
 			return DataService.GetSquads().Single(x => x.Code == code).Id;
 		}
 
-		protected static int NewBowler(string firstname, Gender gender, int average, params int[] squads)
+		protected int NewBowler(string firstname, Gender gender, int average, params int[] squads)
 		{
 			var bowler = new BowlerViewModel { Firstname = firstname, Surname = "Test", Gender = gender, EnteringAvg = average };
 			foreach (int squad in squads)
 				bowler.Squads.Add(squad);
 			DataService.SaveBowler(bowler);
+			Reopen();
 			return DataService.GetBowlers().Single(x => x.Firstname == firstname).BowlerId;
 		}
 
 		/// <summary>
 		/// Enters a bowler's scratch scores in a squad as the score entry screen does.
 		/// </summary>
-		protected static void Score(int squad, int bowler, params int?[] scratch)
+		protected void Score(int squad, int bowler, params int?[] scratch)
 		{
 			var games = DataService.GetBowlerGamesInSquad(squad).Single(x => x.BowlerId == bowler).Games.OrderBy(x => x.GameNo).ToList();
 			for (int i = 0; i < scratch.Length; i++)
 				games[i].Scratch = scratch[i];
 			DataService.SaveScores(games);
+			Reopen();
 		}
 	}
 }

@@ -1,0 +1,124 @@
+using System.Collections.Generic;
+using System.Linq;
+using Simpler.Tenpin.Integration;
+using Simpler.Tenpin.Sprint.Data;
+using Simpler.Tenpin.Sprint.ViewModels;
+using Xunit;
+
+namespace Simpler.Tenpin.Sprint.Tests
+{
+	public class GameTests : EventFileTest
+	{
+		/// <summary>
+		/// Enters a bowler in a squad at a draw position without games, as Save Seeds does.
+		/// </summary>
+		private int Seed(int squad, string firstname, Gender gender, int draw)
+		{
+			int bowler = NewBowler(firstname, gender, 180);
+			DataService.SaveBowlerInSquad(new BowlerSquadViewModel { BowlerId = bowler, SquadId = squad, Average = 180, DrawNumber = draw, Gender = gender }, true);
+			Reopen();
+			return bowler;
+		}
+
+		private void WriteDraws(params LaneDrawMeta[] draws)
+		{
+			using (var ctx = OpenContext())
+			{
+				ctx.LaneDrawMetas.InsertAllOnSubmit(draws);
+				ctx.SubmitChanges();
+			}
+		}
+
+		private SquadViewModel Squad(int id, int left, int right, int games, int block, int draw)
+		{
+			var squad = DataService.GetSquad(id);
+			squad.LeftLane = left;
+			squad.RightLane = right;
+			squad.GameCount = games;
+			squad.BlockSize = block;
+			squad.LaneDrawId = draw;
+			DataService.SaveSquad(squad);
+			Reopen();
+			return squad;
+		}
+
+		[Fact]
+		public void WithoutADrawEachBowlerGetsTheSquadsGames()
+		{
+			int squad = NewSquad("A", 3);
+			int bowler = Seed(squad, "Ann", Gender.Female, 1);
+			Assert.Empty(DataService.GetSquadCards(squad));
+
+			DataService.CreateGames(squad);
+
+			var cards = DataService.GetSquadCards(squad);
+			Assert.Equal(new[] { 1, 2, 3 }, cards.Select(x => x.GameNo).OrderBy(x => x));
+			Assert.All(cards, x => Assert.Equal(0, x.Lane));
+			Assert.Equal("Ann Test (180)", cards[0].Bowler);
+		}
+
+		[Fact]
+		public void OddsAndEvensMoveEachSeedAPairPerBlockAndWrap()
+		{
+			WriteDraws(new LaneDrawMeta { Name = "Odds and Evens (1 pair)", Calculation = "ODDEVEN1" },
+			           new LaneDrawMeta { Name = "Odds and Evens (2 pairs)", Calculation = "ODDEVEN2" });
+			int squad = NewSquad("A", 10);
+			Seed(squad, "Even", Gender.Male, 4);
+			Seed(squad, "Odd", Gender.Female, 3);
+			Squad(squad, 1, 10, 10, 2, 1);
+
+			DataService.CreateGames(squad);
+
+			var cards = DataService.GetSquadCards(squad);
+			Assert.Equal(new[] { 4, 4, 6, 6, 8, 8, 10, 10, 2, 2 }, cards.Where(x => x.Bowler.StartsWith("Even")).OrderBy(x => x.GameNo).Select(x => x.Lane));
+			Assert.Equal(new[] { 3, 3, 1, 1, 9, 9, 7, 7, 5, 5 }, cards.Where(x => x.Bowler.StartsWith("Odd")).OrderBy(x => x.GameNo).Select(x => x.Lane));
+		}
+
+		[Fact]
+		public void ADetailedDrawPutsTheLeftTeamOnItsLaneAndTheRightTeamBeside()
+		{
+			var draw = new LaneDrawMeta { Name = "Round robin", Teams = 4 };
+			draw.LaneDrawDetails.Add(new LaneDrawDetail { RoundNumber = 1, LeftLane = 1, LeftTeam = 1, RightTeam = 2, Gender = 2 });
+			draw.LaneDrawDetails.Add(new LaneDrawDetail { RoundNumber = 2, LeftLane = 3, LeftTeam = 2, RightTeam = 1, Gender = 0 });
+			WriteDraws(draw);
+			int squad = NewSquad("A", 2);
+			Seed(squad, "Ann", Gender.Female, 1);
+			Seed(squad, "Bob", Gender.Male, 2);
+			Squad(squad, 11, 20, 2, 2, 1);
+
+			DataService.CreateGames(squad);
+
+			var cards = DataService.GetSquadCards(squad).Select(x => x.Bowler.Split(' ')[0] + x.GameNo + "@" + x.Lane).OrderBy(x => x);
+			Assert.Equal(new[] { "Ann1@11", "Bob1@12", "Bob2@13" }, cards);
+		}
+
+		[Fact]
+		public void SavedScoresAreStoredAndTheirObjectivesAreTold()
+		{
+			int objective = NewObjective(new ObjectivesViewModel { Title = "Open" });
+			int squad = NewSquad("A", 3, objective);
+			int bowler = NewBowler("Ann", Gender.Female, 180, squad);
+			var told = new List<int>();
+			DataService.ObjectiveScoresChangedHandler handler = told.Add;
+			DataService.OnObjectiveScoresChanged += handler;
+			try
+			{
+				var game = DataService.GetBowlerGamesInSquad(squad).Single().Games.Single(x => x.GameNo == 2);
+				game.Scratch = 245;
+				game.Bonus = 10;
+				game.Points = 1.5;
+				DataService.SaveScores(new List<GameViewModel> { game });
+			}
+			finally
+			{
+				DataService.OnObjectiveScoresChanged -= handler;
+			}
+
+			Assert.Equal(new[] { objective }, told);
+			var saved = DataService.GetBowlerGamesInSquad(squad).Single();
+			var second = saved.Games.Single(x => x.GameNo == 2);
+			Assert.Equal(new object[] { 245, 10, 1.5 }, new object[] { second.Scratch, second.Bonus, second.Points });
+			Assert.Equal(245, saved.ScratchTotal);
+		}
+	}
+}
