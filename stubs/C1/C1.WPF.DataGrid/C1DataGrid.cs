@@ -25,19 +25,22 @@ namespace C1.WPF.DataGrid
 
 	public class DataGridTextColumn : System.Windows.Controls.DataGridTextColumn, IDataGridColumn
 	{
-		public string Name { get; set; }
+		private string name = string.Empty;
+		public string Name { get { return name; } set { name = value; } }
 		public object Tag { get; set; }
 	}
 
 	public class DataGridCheckBoxColumn : System.Windows.Controls.DataGridCheckBoxColumn, IDataGridColumn
 	{
-		public string Name { get; set; }
+		private string name = string.Empty;
+		public string Name { get { return name; } set { name = value; } }
 		public object Tag { get; set; }
 	}
 
 	public class DataGridTemplateColumn : System.Windows.Controls.DataGridTemplateColumn, IDataGridColumn
 	{
-		public string Name { get; set; }
+		private string name = string.Empty;
+		public string Name { get { return name; } set { name = value; } }
 		public object Tag { get; set; }
 	}
 
