@@ -113,7 +113,7 @@ namespace Simpler.Tenpin.Controls
 					continue;
 				}
 				var target = property.GetValue(copy, null) as IList;
-				if (target == null || ReferenceEquals(target, list))
+				if (target == null)
 				{
 					target = (IList)Activator.CreateInstance(value.GetType());
 					property.SetValue(copy, target, null);

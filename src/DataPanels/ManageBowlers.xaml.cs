@@ -140,7 +140,6 @@ namespace Simpler.Tenpin.Sprint.DataPanels
                 }
             }
             DataService.SaveBowlers(imported);
-            this.dataGrid.ItemsSource = bowlers = DataService.GetBowlers();
             Mouse.OverrideCursor = Cursors.Arrow;
             App.MainDockWindow.UpdateStatus(string.Format("{0} bowlers imported in {1:n1} seconds", imported.Count, sw.Elapsed.TotalSeconds));
         }

@@ -77,10 +77,7 @@ namespace System.Data.SqlServerCe
 		public override object ExecuteScalar()
 		{
 			inner.CommandText = Translate(CommandText);
-			object result = inner.ExecuteScalar();
-			if (result is long && (long)result >= int.MinValue && (long)result <= int.MaxValue)
-				return (int)(long)result;
-			return result;
+			return SqlCeDataReader.Narrow(inner.ExecuteScalar());
 		}
 
 		public new SqlCeDataReader ExecuteReader()

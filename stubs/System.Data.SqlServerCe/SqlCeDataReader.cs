@@ -44,7 +44,11 @@ namespace System.Data.SqlServerCe
 		/// </summary>
 		public override object GetValue(int ordinal)
 		{
-			object value = inner.GetValue(ordinal);
+			return Narrow(inner.GetValue(ordinal));
+		}
+
+		internal static object Narrow(object value)
+		{
 			if (value is long && (long)value >= int.MinValue && (long)value <= int.MaxValue)
 				return (int)(long)value;
 			return value;

@@ -47,9 +47,17 @@ namespace Simpler.Tenpin.Sprint.Tests
 			Open();
 		}
 
+		/// <summary>
+		/// A new event file name in the program's data folder.
+		/// </summary>
+		protected static string NewPath(string prefix)
+		{
+			return DataService.DBPATH + prefix + "-" + Guid.NewGuid().ToString("N") + ".sdf";
+		}
+
 		private void Open()
 		{
-			FileName = DataService.DBPATH + "test-" + Guid.NewGuid().ToString("N") + ".sdf";
+			FileName = NewPath("test");
 			using (var ctx = OpenContext())
 				ctx.CreateDatabase();
 			DataService.OpenFile(FileName);

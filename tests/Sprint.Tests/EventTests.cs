@@ -25,7 +25,7 @@ namespace Simpler.Tenpin.Sprint.Tests
 		[Fact]
 		public void OpeningANewFileBuildsEveryMappedTable()
 		{
-			string blank = DataService.DBPATH + "blank-" + Guid.NewGuid().ToString("N") + ".sdf";
+			string blank = NewPath("blank");
 			try
 			{
 				DataService.OpenFile(blank);
@@ -42,7 +42,7 @@ namespace Simpler.Tenpin.Sprint.Tests
 		[Fact]
 		public void ReopeningAnOlderFileAddsTheMissingColumns()
 		{
-			string older = DataService.DBPATH + "older-" + Guid.NewGuid().ToString("N") + ".sdf";
+			string older = NewPath("older");
 			try
 			{
 				using (var connection = new SqlCeConnection("Data Source=" + older))
@@ -69,7 +69,7 @@ namespace Simpler.Tenpin.Sprint.Tests
 		[Fact]
 		public void SavedSettingsAreListedAsAnEventAndOtherFilesAreSkipped()
 		{
-			string junk = DataService.DBPATH + "junk-" + Guid.NewGuid().ToString("N") + ".sdf";
+			string junk = NewPath("junk");
 			File.WriteAllText(junk, "not an event");
 			try
 			{

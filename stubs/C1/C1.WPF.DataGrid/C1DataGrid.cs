@@ -25,22 +25,19 @@ namespace C1.WPF.DataGrid
 
 	public class DataGridTextColumn : System.Windows.Controls.DataGridTextColumn, IDataGridColumn
 	{
-		private string name = string.Empty;
-		public string Name { get { return name; } set { name = value; } }
+		public string Name { get; set; } = string.Empty;
 		public object Tag { get; set; }
 	}
 
 	public class DataGridCheckBoxColumn : System.Windows.Controls.DataGridCheckBoxColumn, IDataGridColumn
 	{
-		private string name = string.Empty;
-		public string Name { get { return name; } set { name = value; } }
+		public string Name { get; set; } = string.Empty;
 		public object Tag { get; set; }
 	}
 
 	public class DataGridTemplateColumn : System.Windows.Controls.DataGridTemplateColumn, IDataGridColumn
 	{
-		private string name = string.Empty;
-		public string Name { get { return name; } set { name = value; } }
+		public string Name { get; set; } = string.Empty;
 		public object Tag { get; set; }
 	}
 
