@@ -68,6 +68,7 @@ namespace Simpler.Tenpin.Sprint
         {
             ConcurrentDictionary<int, ConcurrentBag<object>> dict = new ConcurrentDictionary<int, ConcurrentBag<object>>();
             var sq = DataService.GetSquad((int)squad);
+            Id = sq.Title;
             var gs = DataService.GetSquadCards((int)squad).OrderBy(x => x.Lane).ThenBy(x => x.GameNo).ThenBy(x => x.Bowler);
 
             // A card covers a lane pair, keyed by its odd lane: lane 3 covers lanes 3 and 4. An
@@ -144,6 +145,7 @@ namespace Simpler.Tenpin.Sprint
         {
             ConcurrentDictionary<int, ConcurrentBag<object>> dict = new ConcurrentDictionary<int, ConcurrentBag<object>>();
             var sq = DataService.GetSquad((int)squad);
+            Id = sq.Title;
             var gs = DataService.GetSquadMatchCards((int)squad).OrderBy(x => x.Lane).ThenBy(x => x.GameNo).ThenBy(x => x.Bowler);
 
             gs.Select(x => x.Lane).Where(x => x % 2 != 0).Distinct().AsParallel().ForAll((l) =>

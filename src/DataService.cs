@@ -613,6 +613,9 @@ namespace Simpler.Tenpin.Sprint
 			dbObj.IsMatchplay = obj.IsMatchplay;
 
 			db.SubmitChanges();
+
+			if (OnObjectiveDetailsUpdated != null)
+				OnObjectiveDetailsUpdated(dbObj.ObjectiveId);
 		}
 
 		public static void SaveObjectives(List<ObjectivesViewModel> objs)

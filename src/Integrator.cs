@@ -527,7 +527,7 @@ namespace Simpler.Tenpin.Sprint
                                         // Check & update 1st, 2nd & 3rd game scores
                                         if (score != null)
                                         {
-                                            var g = squadbowler.Games.SingleOrDefault(x => x.GameNo == wk);
+                                            var g = squadbowler.Games.SingleOrDefault(x => x.GameNo == firstgame);
                                             if (g != null)
                                             {
                                                 if (g.Scratch != score)

@@ -118,9 +118,10 @@ namespace TenpinResultsServer
 				return JsonConvert.SerializeObject(count > 0 ? qualifiers.Take(count) : qualifiers);
 			}
 
-			if (method == "POST" && parts.Length == 4 && path.StartsWith("Utility/SoftwareMembershipLookup/", StringComparison.OrdinalIgnoreCase))
+			// An empty name leaves empty segments, which the trim above drops: such a lookup finds no member.
+			if (method == "POST" && parts.Length <= 4 && path.StartsWith("Utility/SoftwareMembershipLookup", StringComparison.OrdinalIgnoreCase))
 			{
-				var member = members.FirstOrDefault(x => same(x["firstname"], parts[2]) && same(x["surname"], parts[3]));
+				var member = members.FirstOrDefault(x => same(x["firstname"], parts.ElementAtOrDefault(2)) && same(x["surname"], parts.ElementAtOrDefault(3)));
 				return member == null ? string.Empty : (string)member["membership"];
 			}
 

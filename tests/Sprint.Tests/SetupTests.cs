@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Simpler.Tenpin.Integration;
 using Simpler.Tenpin.Sprint.ViewModels;
@@ -11,8 +12,13 @@ namespace Simpler.Tenpin.Sprint.Tests
 		[Fact]
 		public void ObjectivesAreSavedAndDeletingOneDropsItsLinksAndRules()
 		{
+			var told = new List<int>();
+			DataService.ObjectiveDetailsUpdatedHandler handler = told.Add;
+			DataService.OnObjectiveDetailsUpdated += handler;
 			int open = NewObjective(new ObjectivesViewModel { Title = "Open", IsHcp = true, HcpThreshold = 220, HcpPercent = 80, IsGendered = true, AppearanceCount = 2, IsMatchplay = true, IsPointBased = true });
 			int other = NewObjective(new ObjectivesViewModel { Title = "Other" });
+			DataService.OnObjectiveDetailsUpdated -= handler;
+			Assert.Equal(new[] { open, other }, told);
 			var saved = DataService.GetObjective(open);
 			Assert.True(saved.IsHcp && saved.IsGendered && saved.IsMatchplay && saved.IsPointBased);
 			Assert.Equal(new[] { 220, 80, 2 }, new[] { saved.HcpThreshold, saved.HcpPercent, saved.AppearanceCount });

@@ -70,6 +70,7 @@ namespace C1.WPF.DataGrid
 
 		public C1DataGrid()
 		{
+			CanUserAddRows = false;
 			columns.CollectionChanged += Columns_CollectionChanged;
 			base.SelectionChanged += Grid_SelectionChanged;
 		}
