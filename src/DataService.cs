@@ -445,10 +445,10 @@ namespace Simpler.Tenpin.Sprint
 			
 			foreach (Squad squad in db.Squads.Where(x => x.ComscoreCode == squadId))
 			{
-				foreach (BowlerSquad bowler in squad.BowlerSquads)
+				foreach (BowlerSquad bowler in db.BowlerSquads.Where(x => x.SquadId == squad.SquadId))
 				{
 					// Bowlers in the squad with no games get default games before they are listed.
-					if (bowler.Bowler.Games.Count(x => x.SquadId == bowler.SquadId) < 1) // Automatically create games for bowlers that haven't any
+					if (bowler.Games.Count < 1) // Automatically create games for bowlers that haven't any
 						CreateDefaultGames(bowler.Bowler.BowlerId, bowler.SquadId, squad.GameCount);
 					result.Add(bowler.ToTransport(db.Games.Where(x => x.BowlerId == bowler.BowlerId && x.SquadId == bowler.SquadId)));
 				}
@@ -865,7 +865,7 @@ namespace Simpler.Tenpin.Sprint
 			var draw = squad.LaneDraw;
 			if (draw == null)
 			{
-				foreach (BowlerSquad bowler in squad.BowlerSquads)
+				foreach (BowlerSquad bowler in db.BowlerSquads.Where(x => x.SquadId == squadId))
 				{
 					CreateDefaultGames(bowler.BowlerId, squadId, squad.GameCount);
 					db.SubmitChanges();
@@ -877,7 +877,7 @@ namespace Simpler.Tenpin.Sprint
 				// 3 pairs of lane offset, and any other id creates no games.
 				if (!string.IsNullOrEmpty(draw.Calculation))
 				{
-					foreach (BowlerSquad bowler in squad.BowlerSquads)
+					foreach (BowlerSquad bowler in db.BowlerSquads.Where(x => x.SquadId == squadId))
 					{
 						switch (draw.LaneDrawId)
 						{
@@ -907,24 +907,12 @@ namespace Simpler.Tenpin.Sprint
 						// matches only bowlers of that gender.
 						foreach (BowlerSquad bowler in db.BowlerSquads.Where( x=>(x.Bowler.Gender == drawline.Gender || drawline.Gender == 2) && x.DrawPosition == drawline.LeftTeam && x.SquadId == squad.SquadId))
 						{
-							db.Games.InsertOnSubmit(new Game
-														{
-															SquadId = squad.SquadId,
-															BowlerId = bowler.BowlerId,
-															Lane = (drawline.LeftLane + squad.LeftLane) - 1,
-															GameNumber = drawline.RoundNumber
-														});
+							SetGameLane(bowler.BowlerId, squad.SquadId, drawline.RoundNumber, (drawline.LeftLane + squad.LeftLane) - 1);
 							db.SubmitChanges();
 						}
 						foreach (BowlerSquad bowler in db.BowlerSquads.Where(x => (x.Bowler.Gender == drawline.Gender || drawline.Gender == 2) && x.DrawPosition == drawline.RightTeam && x.SquadId == squad.SquadId))
 						{
-							db.Games.InsertOnSubmit(new Game
-							{
-								SquadId = squad.SquadId,
-								BowlerId = bowler.BowlerId,
-								Lane = drawline.LeftLane + squad.LeftLane,
-								GameNumber = drawline.RoundNumber
-							});
+							SetGameLane(bowler.BowlerId, squad.SquadId, drawline.RoundNumber, drawline.LeftLane + squad.LeftLane);
 							db.SubmitChanges();
 						}
 
@@ -1136,13 +1124,23 @@ namespace Simpler.Tenpin.Sprint
 				// creates game 6.
 				for (int y = x; y < x + blocksize; y++)
 				{
-					// Games that already exist are left alone, so rerunning keeps earlier lanes
-					// and scores.
-					if (db.Games.Count(g => g.GameNumber == y && g.BowlerId == bowler && g.SquadId == squad) < 1)
-						db.Games.InsertOnSubmit(new Game { GameNumber = y, Lane = lane, BowlerId = bowler, SquadId = squad });
+					SetGameLane(bowler, squad, y, lane);
 				}
 				last = lane;
 			}
+		}
+
+		/// <summary>
+		/// Puts a bowler's game on a lane. A game that already has a lane is left alone, so
+		/// rerunning keeps earlier lanes and scores; a game without one (lane 0) takes this lane.
+		/// </summary>
+		private static void SetGameLane(int bowler, int squad, int gameNumber, int lane)
+		{
+			var game = db.Games.SingleOrDefault(g => g.GameNumber == gameNumber && g.BowlerId == bowler && g.SquadId == squad);
+			if (game == null)
+				db.Games.InsertOnSubmit(new Game { GameNumber = gameNumber, Lane = lane, BowlerId = bowler, SquadId = squad });
+			else if ((game.Lane ?? 0) == 0)
+				game.Lane = lane;
 		}
 
 		public static ObjectiveResultsViewModel GetObjectiveStandings(int objectiveId)
@@ -1162,7 +1160,7 @@ namespace Simpler.Tenpin.Sprint
 					// An average above the threshold gives 0.
 					hcpThisBowler = Convert.ToInt32(Math.Floor((objective.HcpThreshold - bowler.Bowler.EnteringAverage.Value)*objective.HcpPercent/100d));
 					hcpThisBowler = hcpThisBowler < 0 ? 0 : hcpThisBowler;
-					bower.Games = bowler.Bowler.Games.Where(x=>x.SquadId == bowler.SquadId).ToTransportList(hcpThisBowler).ToList();
+					bower.Games = bowler.Games.ToTransportList(hcpThisBowler).ToList();
 					// Handicap is added once per game with a non-zero scratch, so unbowled games
 					// earn none. Carried-in handicap is added on top.
 					bower.Total = (bower.Games.Sum(x=>x.Bonus) ?? 0) + (bower.Games.Sum(x=>x.Scratch) ?? 0) + (hcpThisBowler * bower.Games.Count(x=>x.Scratch > 0)) + (bowler.CarryinHandicap ?? 0);
@@ -1204,7 +1202,7 @@ namespace Simpler.Tenpin.Sprint
 				{
 					hcpThisBowler = Convert.ToInt32(Math.Floor((objective.HcpThreshold - bowler.EnteringAverage.Value)*objective.HcpPercent/100d));
 					hcpThisBowler = hcpThisBowler < 0 ? 0 : hcpThisBowler;
-					bower.Games = bowler.Games.ToTransportList(hcpThisBowler).ToList();
+					bower.Games = db.Games.Where(x => x.BowlerId == bowler.BowlerId).ToTransportList(hcpThisBowler).ToList();
 					bower.Total = (bower.Games.Sum(x=>x.Bonus) ?? 0) + (bower.Games.Sum(x=>x.Scratch) ?? 0) + (hcpThisBowler * bower.Games.Count(x=>x.Scratch > 0)) + ((bower.BonusPer ?? 0)* bower.Games.Count(x => x.Scratch > 0));
 				}
 				else
@@ -1213,13 +1211,13 @@ namespace Simpler.Tenpin.Sprint
 					// AppearanceCount squads by start date. If the bowler has fewer squads,
 					// indexing past the array end throws, and the empty catch swallows it, so
 					// missing appearances add nothing.
-					var mySquads = bowler.BowlerSquads.OrderBy(x=>x.Squad.StartDate).ToArray();
+					var mySquads = db.BowlerSquads.Where(x => x.BowlerId == bowler.BowlerId).OrderBy(x=>x.Squad.StartDate).ToArray();
 					bower.Games = new List<GameViewModel>();
 					for (int i = 0; i < objective.AppearanceCount; ++i)
 					{
 						try
 						{
-							List<GameViewModel> gameList = bowler.Games.Where(x => x.SquadId == mySquads[i].SquadId).ToTransportList().ToList();
+							List<GameViewModel> gameList = db.Games.Where(x => x.BowlerId == bowler.BowlerId && x.SquadId == mySquads[i].SquadId).ToTransportList().ToList();
 							if (gameList.Count > 0)
 								bower.Games.AddRange(gameList);
 						}

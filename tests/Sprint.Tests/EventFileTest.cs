@@ -76,19 +76,9 @@ namespace Simpler.Tenpin.Sprint.Tests
 			return new SprintDataDataContext(new SqlCeConnection("Data Source=" + FileName));
 		}
 
-		/// <summary>
-		/// Opens the event file again, as a restart does. Mono's LINQ to SQL gives entities inserted
-		/// through a context no deferred loading, so the helpers below reopen after they write.
-		/// </summary>
-		protected void Reopen()
-		{
-			DataService.OpenFile(FileName);
-		}
-
 		protected int NewObjective(ObjectivesViewModel objective)
 		{
 			DataService.SaveObjective(objective);
-			Reopen();
 			return DataService.GetObjectives().Single(x => x.Title == objective.Title).Id;
 		}
 
@@ -97,7 +87,6 @@ namespace Simpler.Tenpin.Sprint.Tests
 			var squad = new SquadViewModel { Code = code, Title = "Squad " + code, Start = new DateTime(2026, 3, 1), GameCount = games, LeftLane = 1, RightLane = 10 };
 			squad.Objectives.AddRange(objectives);
 			DataService.SaveSquad(squad);
-			Reopen();
 			return DataService.GetSquads().Single(x => x.Code == code).Id;
 		}
 
@@ -107,7 +96,6 @@ namespace Simpler.Tenpin.Sprint.Tests
 			foreach (int squad in squads)
 				bowler.Squads.Add(squad);
 			DataService.SaveBowler(bowler);
-			Reopen();
 			return DataService.GetBowlers().Single(x => x.Firstname == firstname).BowlerId;
 		}
 
@@ -120,7 +108,6 @@ namespace Simpler.Tenpin.Sprint.Tests
 			for (int i = 0; i < scratch.Length; i++)
 				games[i].Scratch = scratch[i];
 			DataService.SaveScores(games);
-			Reopen();
 		}
 	}
 }

@@ -10,13 +10,12 @@ namespace Simpler.Tenpin.Sprint.Tests
 	public class GameTests : EventFileTest
 	{
 		/// <summary>
-		/// Enters a bowler in a squad at a draw position without games, as Save Seeds does.
+		/// Enters a bowler in a squad at a draw position as Run Now does, with games on no lane yet.
 		/// </summary>
 		private int Seed(int squad, string firstname, Gender gender, int draw)
 		{
 			int bowler = NewBowler(firstname, gender, 180);
-			DataService.SaveBowlerInSquad(new BowlerSquadViewModel { BowlerId = bowler, SquadId = squad, Average = 180, DrawNumber = draw, Gender = gender }, true);
-			Reopen();
+			DataService.SaveBowlerInSquad(new BowlerSquadViewModel { BowlerId = bowler, SquadId = squad, Average = 180, DrawNumber = draw, Gender = gender }, false);
 			return bowler;
 		}
 
@@ -38,7 +37,6 @@ namespace Simpler.Tenpin.Sprint.Tests
 			squad.BlockSize = block;
 			squad.LaneDrawId = draw;
 			DataService.SaveSquad(squad);
-			Reopen();
 			return squad;
 		}
 
@@ -46,13 +44,15 @@ namespace Simpler.Tenpin.Sprint.Tests
 		public void WithoutADrawEachBowlerGetsTheSquadsGames()
 		{
 			int squad = NewSquad("A", 3);
-			int bowler = Seed(squad, "Ann", Gender.Female, 1);
-			Assert.Empty(DataService.GetSquadCards(squad));
+			NewBowler("Ann", Gender.Female, 180, squad);
+			var changed = DataService.GetSquad(squad);
+			changed.GameCount = 4;
+			DataService.SaveSquad(changed);
 
 			DataService.CreateGames(squad);
 
 			var cards = DataService.GetSquadCards(squad);
-			Assert.Equal(new[] { 1, 2, 3 }, cards.Select(x => x.GameNo).OrderBy(x => x));
+			Assert.Equal(new[] { 1, 2, 3, 4 }, cards.Select(x => x.GameNo).OrderBy(x => x));
 			Assert.All(cards, x => Assert.Equal(0, x.Lane));
 			Assert.Equal("Ann Test (180)", cards[0].Bowler);
 		}
@@ -83,13 +83,15 @@ namespace Simpler.Tenpin.Sprint.Tests
 			WriteDraws(draw);
 			int squad = NewSquad("A", 2);
 			Seed(squad, "Ann", Gender.Female, 1);
-			Seed(squad, "Bob", Gender.Male, 2);
+			int bob = Seed(squad, "Bob", Gender.Male, 2);
 			Squad(squad, 11, 20, 2, 2, 1);
 
 			DataService.CreateGames(squad);
 
 			var cards = DataService.GetSquadCards(squad).Select(x => x.Bowler.Split(' ')[0] + x.GameNo + "@" + x.Lane).OrderBy(x => x);
-			Assert.Equal(new[] { "Ann1@11", "Bob1@12", "Bob2@13" }, cards);
+			Assert.Equal(new[] { "Ann1@11", "Ann2@0", "Bob1@12", "Bob2@13" }, cards);
+			Score(squad, bob, 210, 190);
+			Assert.Equal(400, DataService.GetBowlerGamesInSquad(squad).Single(x => x.BowlerId == bob).ScratchTotal);
 		}
 
 		[Fact]

@@ -14,8 +14,12 @@ namespace Simpler.Tenpin.Sprint.Tests
 			int squad = NewSquad("A", 3, objective);
 			int ann = NewBowler("Ann", Gender.Female, 180, squad);
 			int bob = NewBowler("Bob", Gender.Male, 230, squad);
+			int other = NewSquad("B", 2);
+			DataService.SaveBowler(new BowlerViewModel { Firstname = "Cat", Surname = "Test", Gender = Gender.Female, EnteringAvg = 200, Squads = { other }, Objectives = { objective } });
+			int cat = DataService.GetBowlers().Single(x => x.Firstname == "Cat").BowlerId;
 			Score(squad, ann, 200, 210);
 			Score(squad, bob, 240, 250);
+			Score(other, cat, 190, 200);
 
 			var standings = DataService.GetObjectiveStandings(objective);
 
@@ -28,6 +32,7 @@ namespace Simpler.Tenpin.Sprint.Tests
 			var second = standings.Bowlers.Single(x => x.BowlerId == bob);
 			Assert.Equal(490, second.Total);
 			Assert.Equal(new int?[] { 1, 2 }, new[] { second.Rank, first.Rank });
+			Assert.Equal(390 + 2 * 16, standings.Bowlers.Single(x => x.BowlerId == cat).Total);
 		}
 
 		[Fact]
@@ -46,7 +51,6 @@ namespace Simpler.Tenpin.Sprint.Tests
 			var firstGames = DataService.GetBowlerGamesInSquad(squad).Select(x => x.Games.Single(g => g.GameNo == 1)).ToList();
 			firstGames.ForEach(g => g.Points = g.BowlerId == early ? 1 : g.BowlerId == late ? 2 : 0.5);
 			DataService.SaveScores(firstGames);
-			Reopen();
 
 			Assert.Equal(new int?[] { 2, 1, 3 }, Ranks(plain, early, late, woman));
 			Assert.Equal(new int?[] { 2, 1, 1 }, Ranks(split, early, late, woman));
@@ -66,7 +70,6 @@ namespace Simpler.Tenpin.Sprint.Tests
 			int final = NewSquad("F", 2, objective);
 			int ann = NewBowler("Ann", Gender.Female, 180);
 			DataService.SaveBowlerInSquad(new BowlerSquadViewModel { BowlerId = ann, SquadId = final, Average = 180, CarryScratch = 400, CarryHandicap = 400, CarryGames = 2, DrawNumber = 1 }, false);
-			Reopen();
 			Score(final, ann, 200, 200);
 
 			var standing = DataService.GetObjectiveStandings(objective).Bowlers.Single();
