@@ -111,7 +111,7 @@ namespace Simpler.Tenpin.Sprint
 		public void Dispose()
 		{
 			// The connection exists only when the instance was built with a file.
-			if (dataConnection.State != System.Data.ConnectionState.Closed)
+			if (dataConnection != null && dataConnection.State != System.Data.ConnectionState.Closed)
 				dataConnection.Close();
 			db = null;
 		}
@@ -242,7 +242,8 @@ namespace Simpler.Tenpin.Sprint
 			// Check it is a valid file
 			db = new SprintDataDataContext(new SqlCeConnection(
 					string.Format("Data Source={0}", filename)));
-			CheckDbStructure(new SqlCeConnection(string.Format("Data Source={0}", filename)));
+			using (SqlCeConnection conn = new SqlCeConnection(string.Format("Data Source={0}", filename)))
+				CheckDbStructure(conn);
 			FILENAME = filename;
 		}
 
@@ -267,10 +268,25 @@ namespace Simpler.Tenpin.Sprint
 
 			CreateNewDatafile(event_);
 			SaveConfig(event_);
+			// Saving gives each row the new file's id, so links and rules are moved onto them.
+			List<int> oldObjectives = objectives.Select(x => x.Id).ToList();
+			List<int> oldSquads = squads.Select(x => x.Id).ToList();
+			objectives.ForEach(x => x.Id = 0);
+			squads.ForEach(x => x.Id = 0);
 			SaveObjectives(objectives);
 			foreach (SquadViewModel squad in squads)
+			{
 				squad.Start = squad.Start.AddYears(1);
+				squad.Objectives = squad.Objectives.Select(o => objectives[oldObjectives.IndexOf(o)].Id).ToList();
+			}
 			SaveSquads(squads);
+			foreach (ProgressionViewModel rule in rules)
+			{
+				rule.Id = 0;
+				rule.SourceObjective = rule.SourceObjective.HasValue ? objectives[oldObjectives.IndexOf(rule.SourceObjective.Value)].Id : (int?)null;
+				rule.SourceSquad = rule.SourceSquad.HasValue ? squads[oldSquads.IndexOf(rule.SourceSquad.Value)].Id : (int?)null;
+				rule.DestinationSquad = squads[oldSquads.IndexOf(rule.DestinationSquad)].Id;
+			}
 			SaveProgressions(rules);
 		}
 
@@ -449,7 +465,10 @@ namespace Simpler.Tenpin.Sprint
 				{
 					// Bowlers in the squad with no games get default games before they are listed.
 					if (bowler.Games.Count < 1) // Automatically create games for bowlers that haven't any
+					{
 						CreateDefaultGames(bowler.Bowler.BowlerId, bowler.SquadId, squad.GameCount);
+						db.SubmitChanges();
+					}
 					result.Add(bowler.ToTransport(db.Games.Where(x => x.BowlerId == bowler.BowlerId && x.SquadId == bowler.SquadId)));
 				}
 				result.AsParallel().ForAll(x => x.Games.AsParallel().ForAll(y => y.IsMatchplay = squad.IsMatchplay ?? false));
@@ -501,9 +520,9 @@ namespace Simpler.Tenpin.Sprint
 
 						// Now over/under stats
 						int over = b.Games.Count(x => x.Scratch > b.Average);
-						// The percentage is over divided by 10. Example: 6 games over average
-						// gives 60.0%.
-						matchCard.OverUnder = string.Format("{0} over, {1} under = {2:n1}%", over, b.Games.Count(x => x.Scratch < b.Average), (over / 10d) * 100d);
+						// The percentage is over divided by the games bowled. Example: 3 of 6 games
+						// over average gives 50.0%.
+						matchCard.OverUnder = string.Format("{0} over, {1} under = {2:n1}%", over, b.Games.Count(x => x.Scratch < b.Average), (over / (double)b.Games.Count(x => x.Scratch > 0)) * 100d);
 
 						// Now best block
 						int bestLane = 0, bestLaneGames = 0, bestLaneCount = 0;
@@ -613,6 +632,7 @@ namespace Simpler.Tenpin.Sprint
 			dbObj.IsMatchplay = obj.IsMatchplay;
 
 			db.SubmitChanges();
+			obj.Id = dbObj.ObjectiveId;
 
 			if (OnObjectiveDetailsUpdated != null)
 				OnObjectiveDetailsUpdated(dbObj.ObjectiveId);
@@ -709,6 +729,7 @@ namespace Simpler.Tenpin.Sprint
 			db.SquadObjectives.DeleteAllOnSubmit(dbObj.SquadObjectives.Where(x=>x.SquadId==dbObj.SquadId && !obj.Objectives.Contains(x.ObjectiveId)));
 
 			db.SubmitChanges();
+			obj.Id = dbObj.SquadId;
 
 			if (OnSquadDetailsUpdated != null)
 				OnSquadDetailsUpdated(obj.Id);
@@ -947,10 +968,10 @@ namespace Simpler.Tenpin.Sprint
 				// The matchplay bonus is worked out only when the squad's draw has no Calculation
 				// text, that is for detailed lane-pair draws. Odds-and-evens draws skip this
 				// branch.
-				if (string.IsNullOrEmpty(squad.LaneDraw.Calculation))
+				if (squad.LaneDraw != null && string.IsNullOrEmpty(squad.LaneDraw.Calculation))
 				{
 					var bower = db.Bowlers.Single(x=>x.BowlerId==obj.BowlerId);
-					int? draw = bower.BowlerSquads.Single(x => x.SquadId == obj.SquadId).DrawPosition;
+					int? draw = db.BowlerSquads.Single(x => x.BowlerId == obj.BowlerId && x.SquadId == obj.SquadId).DrawPosition;
 					// Finds the pairing for this round that contains the bowler's draw position.
 					// The opponent is whichever team in that pairing is not this bowler's.
 					var ldd = db.LaneDrawDetails.SingleOrDefault(x => x.RoundNumber == obj.GameNo &&
@@ -959,22 +980,23 @@ namespace Simpler.Tenpin.Sprint
 					int opponent = ldd.RightTeam == draw ? ldd.LeftTeam : ldd.RightTeam;
 					// The opponent is the bowler in this squad with the opposing draw position and
 					// the same gender. That matches draws that pair each gender separately.
-					var oppGame = db.Games.SingleOrDefault(x => x.SquadId == obj.SquadId && x.GameNumber == ldd.RoundNumber &&
-					                                            x.BowlerId == db.BowlerSquads.Single(y => y.SquadId == obj.SquadId && y.DrawPosition == opponent && y.Bowler.Gender == bower.Gender).BowlerId);
+					// A draw position with no such bowler (an odd number of bowlers) has no opponent.
+					var oppSquad = db.BowlerSquads.SingleOrDefault(y => y.SquadId == obj.SquadId && y.DrawPosition == opponent && y.Bowler.Gender == bower.Gender);
+					var oppGame = oppSquad == null ? null : db.Games.SingleOrDefault(x => x.SquadId == obj.SquadId && x.GameNumber == ldd.RoundNumber &&
+					                                            x.BowlerId == oppSquad.BowlerId);
 					// A bonus is only settled once both scores are in; until then the earlier
 					// saver keeps the bonus from the view model. Saving either player's score
-					// overwrites both players' bonuses.
+					// settles both players' bonuses, and the opponent keeps their per-game bonus.
 					if (oppGame != null && oppGame.ScratchScore > 0) // We have an opponent who has a score
 					{
 						var objDetails = dbObj.Squad.SquadObjectives.First().Objective;
 
 						if (objDetails.IsHandicap)
 						{
-							// This handicap multiplies by 100/percent. Example: threshold 220,
-							// average 180, percent 80 gives floor(40*1.25) = 50, which differs
-							// from the standings formula.
-							int hcpOppBowler = Convert.ToInt32(Math.Floor((objDetails.HcpThreshold - oppGame.Bowler.EnteringAverage.Value)*(100d/objDetails.HcpPercent)));
-							int hcpThisBowler = Convert.ToInt32(Math.Floor((objDetails.HcpThreshold - dbObj.Bowler.EnteringAverage.Value)*(100d/objDetails.HcpPercent)));
+							// The handicap is the standings formula. Example: threshold 220,
+							// average 180, percent 80 gives floor(40*0.8) = 32, floored at zero.
+							int hcpOppBowler = Math.Max(0, Convert.ToInt32(Math.Floor((objDetails.HcpThreshold - oppGame.Bowler.EnteringAverage.Value)*objDetails.HcpPercent/100d)));
+							int hcpThisBowler = Math.Max(0, Convert.ToInt32(Math.Floor((objDetails.HcpThreshold - dbObj.Bowler.EnteringAverage.Value)*objDetails.HcpPercent/100d)));
 
 							// A handicap tie gives both players the draw bonus, 10 if not
 							// configured. Otherwise the winner gets the win bonus, 20 if not
@@ -1013,6 +1035,7 @@ namespace Simpler.Tenpin.Sprint
 								}
 							}
 						}
+						oppGame.Bonus += oppGame.BowlerSquad.BonusPerGame ?? 0;
 					}
 					dbObj.Bonus = obj.Bonus;	// In case there's no opponent
 				}
@@ -1119,10 +1142,10 @@ namespace Simpler.Tenpin.Sprint
 				if (lane > right)
 					lane = left + (lane - right) - 1;
 
-				// Every game in the block shares the lane. The last block can run past 'games'
-				// when games is not a multiple of blocksize; for example, 5 games with blocksize 2
-				// creates game 6.
-				for (int y = x; y < x + blocksize; y++)
+				// Every game in the block shares the lane. The last block stops at 'games' when
+				// games is not a multiple of blocksize; for example, 5 games with blocksize 2
+				// gives a last block of game 5 alone.
+				for (int y = x; y < x + blocksize && y <= games; y++)
 				{
 					SetGameLane(bowler, squad, y, lane);
 				}
@@ -1151,7 +1174,7 @@ namespace Simpler.Tenpin.Sprint
 			{
 				var bower = new ObjectiveBowlerResultsViewModel { BowlerId = bowler.BowlerId, Average = bowler.Average > 0 ? bowler.Average : bowler.Bowler.EnteringAverage ?? 0, CarryIn = bowler.CarryinScratch, SquadId = bowler.SquadId ,
 										SquadLabel = bowler.Squad.ShortCode, BowlerName = bowler.Bowler.Firstname + " " + bowler.Bowler.Surname,
-										Gender = (Gender)bowler.Bowler.Gender.Value, BonusPer = bowler.BonusPerGame, CarryGames = bowler.CarryinGames};
+										Gender = (Gender)(bowler.Bowler.Gender ?? 0), BonusPer = bowler.BonusPerGame, CarryGames = bowler.CarryinGames};
 				int hcpThisBowler = 0;
 				if (objective.IsHandicap)
 				{
@@ -1170,10 +1193,9 @@ namespace Simpler.Tenpin.Sprint
 				{
 					bower.Games = bowler.Games.ToTransportList().ToList();
 					bower.Points = bower.Games.Sum(x=>x.Points);
-					// Without handicap, carried-in handicap takes precedence over carried-in
-					// scratch, and only one of the two is added. The per-game bonus also counts
-					// only for games with a non-zero scratch.
-					bower.Total = (bowler.CarryinHandicap ?? (bowler.CarryinScratch ?? 0)) + (bower.Games.Sum(x=>x.Bonus) ?? 0) + (bower.Games.Sum(x=>x.Scratch) ?? 0) + ((bower.BonusPer ?? 0)* bower.Games.Count(x=>x.Scratch > 0));
+					// Without handicap, only carried-in scratch is added. The per-game bonus also
+					// counts only for games with a non-zero scratch.
+					bower.Total = (bowler.CarryinScratch ?? 0) + (bower.Games.Sum(x=>x.Bonus) ?? 0) + (bower.Games.Sum(x=>x.Scratch) ?? 0) + ((bower.BonusPer ?? 0)* bower.Games.Count(x=>x.Scratch > 0));
 				}
 				int i = 1;
 				// Renumbers games from 1 in squad start order and then game order, so games from
@@ -1196,7 +1218,7 @@ namespace Simpler.Tenpin.Sprint
 			{
 				var bowler = bowl.Bowler;
 				var bower = new ObjectiveBowlerResultsViewModel { BowlerId = bowler.BowlerId, Average = bowler.EnteringAverage ?? 0,SquadId = objectiveId, BowlerName = bowler.Firstname + " " + bowler.Surname,
-										Gender = (Gender)bowler.Gender.Value};
+										Gender = (Gender)(bowler.Gender ?? 0)};
 				int hcpThisBowler = 0;
 				if (objective.IsHandicap)
 				{

@@ -445,7 +445,7 @@ namespace Simpler.Tenpin.Sprint.Data
 		
 		private double _RoundPoints;
 		
-		private double _PointsRank;
+		private int _PointsRank;
 		
 		private double _PointsTotal;
 		
@@ -898,7 +898,7 @@ namespace Simpler.Tenpin.Sprint.Data
 		}
 		
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_PointsRank", DbType="int not null")]
-		public double PointsRank
+		public int PointsRank
 		{
 			get
 			{

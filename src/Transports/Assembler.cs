@@ -243,7 +243,7 @@ namespace Simpler.Tenpin.Sprint.Transports
                 DrawNumber = obj.DrawPosition,
                 Firstname = obj.Bowler.Firstname,
                 Surname = obj.Bowler.Surname,
-                Gender = (Simpler.Tenpin.Integration.Gender)obj.Bowler.Gender.Value,
+                Gender = (Simpler.Tenpin.Integration.Gender)(obj.Bowler.Gender ?? 0),
                 Rank = obj.Bowler.Rank,
                 SquadId= obj.SquadId,
                 Membership = obj.Bowler.Membership
@@ -297,7 +297,7 @@ namespace Simpler.Tenpin.Sprint.Transports
                 DrawNumber = obj.DrawPosition,
                 Firstname = obj.Bowler.Firstname,
                 Surname = obj.Bowler.Surname,
-                Gender = (Simpler.Tenpin.Integration.Gender)obj.Bowler.Gender.Value,
+                Gender = (Simpler.Tenpin.Integration.Gender)(obj.Bowler.Gender ?? 0),
                 Rank = obj.Bowler.Rank,
                 SquadId = obj.SquadId,
                 Games = games.ToTransportList(0)

@@ -1,5 +1,6 @@
 using System.Linq;
 using Simpler.Tenpin.Integration;
+using Simpler.Tenpin.Sprint.Data;
 using Simpler.Tenpin.Sprint.ViewModels;
 using Xunit;
 
@@ -25,6 +26,20 @@ namespace Simpler.Tenpin.Sprint.Tests
 			Assert.Equal(new[] { objective }, saved.Objectives);
 			Assert.Equal(185, DataService.GetBowlersInSquad(squad).Single().Average);
 			Assert.Equal(new[] { 1, 2, 3, 4 }, DataService.GetSquadCards(squad).Select(x => x.GameNo).OrderBy(x => x));
+		}
+
+		[Fact]
+		public void ABowlerWithNoGenderStoredIsListedInTheSquad()
+		{
+			int squad = NewSquad("A", 2);
+			using (var ctx = OpenContext())
+			{
+				ctx.Bowlers.InsertOnSubmit(new Bowler { Firstname = "Kim", Surname = "Test", EnteringAverage = 170, BowlerSquads = { new BowlerSquad { SquadId = squad, Average = 170 } } });
+				ctx.SubmitChanges();
+			}
+
+			Assert.Equal(Gender.Male, DataService.GetBowlersInSquad(squad).Single().Gender);
+			Assert.Equal(Gender.Male, DataService.GetBowlerGamesInSquad(squad).Single().Gender);
 		}
 
 		[Fact]

@@ -95,6 +95,48 @@ namespace Simpler.Tenpin.Sprint.Tests
 		}
 
 		[Fact]
+		public void MatchplayGamesSettleTheBonusOnceBothScoresAreIn()
+		{
+			DataService.SaveConfig(new ConfigurationViewModel { EventId = System.Guid.NewGuid(), Title = "Open", StartDate = new System.DateTime(2026, 3, 1), Slug = "open" });
+			int objective = NewObjective(new ObjectivesViewModel { Title = "Handicap", IsHcp = true, HcpThreshold = 220, HcpPercent = 80 });
+			int plain = NewSquad("P", 1, objective);
+			int cat = NewBowler("Cat", Gender.Female, 180, plain);
+			DataService.SaveGames(new List<GameViewModel> { new GameViewModel { BowlerId = cat, SquadId = plain, GameNo = 1, Scratch = 200 } });
+			Assert.Equal(200, DataService.GetBowlerGamesInSquad(plain).Single().ScratchTotal);
+
+			var draw = new LaneDrawMeta { Name = "Pairs", Teams = 3 };
+			draw.LaneDrawDetails.Add(new LaneDrawDetail { RoundNumber = 1, LeftLane = 1, LeftTeam = 1, RightTeam = 2, Gender = 2 });
+			draw.LaneDrawDetails.Add(new LaneDrawDetail { RoundNumber = 1, LeftLane = 3, LeftTeam = 3, RightTeam = 4, Gender = 2 });
+			WriteDraws(draw);
+			int squad = NewSquad("M", 1, objective);
+			Squad(squad, 1, 4, 1, 1, 1);
+			int ann = NewBowler("Ann", Gender.Male, 180);
+			int bob = NewBowler("Bob", Gender.Male, 200);
+			int odd = NewBowler("Odd", Gender.Male, 200);
+			DataService.SaveBowlerInSquad(new BowlerSquadViewModel { BowlerId = ann, SquadId = squad, Average = 180, DrawNumber = 1, BonusPerGame = 5 }, false);
+			DataService.SaveBowlerInSquad(new BowlerSquadViewModel { BowlerId = bob, SquadId = squad, Average = 200, DrawNumber = 2 }, false);
+			DataService.SaveBowlerInSquad(new BowlerSquadViewModel { BowlerId = odd, SquadId = squad, Average = 200, DrawNumber = 3 }, false);
+
+			DataService.SaveGames(new List<GameViewModel> { new GameViewModel { BowlerId = ann, SquadId = squad, GameNo = 1, Scratch = 190 } });
+			DataService.SaveGames(new List<GameViewModel> { new GameViewModel { BowlerId = bob, SquadId = squad, GameNo = 1, Scratch = 210 } });
+			DataService.SaveGames(new List<GameViewModel> { new GameViewModel { BowlerId = odd, SquadId = squad, GameNo = 1, Scratch = 150 } });
+
+			var bonus = DataService.GetBowlerGamesInSquad(squad).ToDictionary(x => x.BowlerId, x => x.Games.Single().Bonus);
+			Assert.Equal(new int?[] { 5, 20, 0 }, new[] { bonus[ann], bonus[bob], bonus[odd] });
+		}
+
+		[Fact]
+		public void BowlersReadByScoringCodeGetDefaultGames()
+		{
+			var squad = new SquadViewModel { Code = "A", Title = "Squad A", Start = new System.DateTime(2026, 3, 1), GameCount = 3, ComscoreCode = "$M4" };
+			DataService.SaveSquad(squad);
+			int ann = NewBowler("Ann", Gender.Female, 180);
+			DataService.SaveBowlerInSquad(new BowlerSquadViewModel { BowlerId = ann, SquadId = squad.Id, Average = 180, DrawNumber = 1 }, true);
+
+			Assert.Equal(new[] { 1, 2, 3 }, DataService.GetBowlerGamesInCode("$M4").Single().Games.Select(x => x.GameNo).OrderBy(x => x));
+		}
+
+		[Fact]
 		public void SavedScoresAreStoredAndTheirObjectivesAreTold()
 		{
 			int objective = NewObjective(new ObjectivesViewModel { Title = "Open" });

@@ -69,7 +69,7 @@ namespace Simpler.Tenpin.Sprint.Tests
 			int objective = NewObjective(new ObjectivesViewModel { Title = "Final" });
 			int final = NewSquad("F", 2, objective);
 			int ann = NewBowler("Ann", Gender.Female, 180);
-			DataService.SaveBowlerInSquad(new BowlerSquadViewModel { BowlerId = ann, SquadId = final, Average = 180, CarryScratch = 400, CarryHandicap = 400, CarryGames = 2, DrawNumber = 1 }, false);
+			DataService.SaveBowlerInSquad(new BowlerSquadViewModel { BowlerId = ann, SquadId = final, Average = 180, CarryScratch = 400, CarryHandicap = 450, CarryGames = 2, DrawNumber = 1 }, false);
 			Score(final, ann, 200, 200);
 
 			var standing = DataService.GetObjectiveStandings(objective).Bowlers.Single();
@@ -87,16 +87,16 @@ namespace Simpler.Tenpin.Sprint.Tests
 			int squad = NewSquad("Q", 2, qualifying);
 			int final = NewSquad("F", 1);
 			int ann = NewBowler("Ann", Gender.Female, 180, squad, final);
-			Score(squad, ann, 200, 220);
+			Score(squad, ann, 200, 180);
 			DataService.SaveProgression(new ProgressionViewModel { SourceObjective = qualifying, DestinationSquad = final, Number = 8 });
 
 			var card = DataService.GetSquadMatchCards(final).Single();
 
 			Assert.Equal("Ann Test (180)", card.Bowler);
-			Assert.Equal("200  220", card.QualScores);
-			Assert.Equal(string.Format("{0:n1} Avg - 420 pins to Rank 1", 210d), card.QualSumm);
-			Assert.Equal(string.Format("2 over, 0 under = {0:n1}%", 20d), card.OverUnder);
-			Assert.Equal(string.Format("420/2 on Lane 0, Averaging {0:n1}", 210d), card.BestBlock);
+			Assert.Equal("200  180", card.QualScores);
+			Assert.Equal(string.Format("{0:n1} Avg - 380 pins to Rank 1", 190d), card.QualSumm);
+			Assert.Equal(string.Format("1 over, 0 under = {0:n1}%", 50d), card.OverUnder);
+			Assert.Equal(string.Format("380/2 on Lane 0, Averaging {0:n1}", 190d), card.BestBlock);
 		}
 	}
 }
