@@ -84,7 +84,12 @@ namespace Simpler.Tenpin.Sprint
         {
             
             // Restarting the timer on every change debounces the burst of lock writes. The read
-            // runs 10 seconds after the last change, not once for each change.
+            // runs 10 seconds after the last change, not once for each change, for the league
+            // whose folder changed.
+            FileSystemWatcher watcher = (FileSystemWatcher)sender;
+            LEAGUECODE = watcher.Filter.Substring("scores.".Length);
+            LEAGUEDBF = watcher.Path;
+            SCOREFILE = LEAGUEDBF + "\\SCORES.DBF";
             TIMER.Stop();
             TIMER.Interval = 10000;
             TIMER.Start();
@@ -106,8 +111,8 @@ namespace Simpler.Tenpin.Sprint
             FileSystemWatcher WATCHER = new FileSystemWatcher() { Filter = "scores." + code, Path = LEAGUEDBF };
             SCOREFILE = LEAGUEDBF + "\\SCORES.DBF";
             WATCHER.Changed += WATCHER_Changed;
-            // Each call replaces the shared timer. A timer made earlier keeps its Elapsed handler,
-            // and nothing shown here stops it.
+            // Each call replaces the shared timer; the one made earlier is stopped and released.
+            TIMER.Dispose();
             TIMER = new System.Timers.Timer() { Interval = 10000 };
             TIMER.Elapsed += TIMER_Elapsed;
             WATCHERS.Add(WATCHER);
@@ -218,18 +223,25 @@ namespace Simpler.Tenpin.Sprint
                             var squadbowler = bowlerGamesList.SingleOrDefault(x => x.BowlerId == bowler["ADDRESS3"].Int());
                             if (squadbowler != null)
                             {
-                                // Check & update the game score
-                                if (score != null)
+                                // A row holds three games, numbered from the week as the
+                                // points read numbers them.
+                                var firstgame = (wk - (squadbowler.SquadFirstRound - 1)) + (wk - squadbowler.SquadFirstRound);
+                                // Check & update 1st, 2nd & 3rd game scores
+                                foreach (var column in new[] { score, handicap, total })
                                 {
-                                    var g = squadbowler.Games.SingleOrDefault(x => x.GameNo == wk);
-                                    if (g != null)
+                                    if (column != null)
                                     {
-                                        if (g.Scratch != score)
+                                        var g = squadbowler.Games.SingleOrDefault(x => x.GameNo == firstgame);
+                                        if (g != null)
                                         {
-                                            scorechanges.Add(g);
-                                            g.Scratch = score;
+                                            if (g.Scratch != column)
+                                            {
+                                                scorechanges.Add(g);
+                                                g.Scratch = column;
+                                            }
                                         }
                                     }
+                                    firstgame++;
                                 }
                             }
                         }
@@ -450,10 +462,9 @@ namespace Simpler.Tenpin.Sprint
                         }
 
                         // Lane is read after the increment, so it holds the value one above the
-                        // one written to the row's "lane" column. Week is taken with
-                        // weeknum.Value, so a schedule row with no week throws here and ends the
-                        // whole read.
-                        schedule.Add(new Scheduleitem() { Id = id, Lane = lanecounter, ScorePtr = game["SCOREPTR"].IntN(), Team = game["TEAM"].Int(), Week = weeknum.Value, matchno = matchno });
+                        // one written to the row's "lane" column. A schedule row with no week
+                        // belongs to the week being counted.
+                        schedule.Add(new Scheduleitem() { Id = id, Lane = lanecounter, ScorePtr = game["SCOREPTR"].IntN(), Team = game["TEAM"].Int(), Week = weeknum ?? weekcounter, matchno = matchno });
                     }
 
                     // connect comscore and get score, week and membership number
@@ -528,43 +539,46 @@ namespace Simpler.Tenpin.Sprint
                                         if (score != null)
                                         {
                                             var g = squadbowler.Games.SingleOrDefault(x => x.GameNo == firstgame);
+                                            // The game's points are 1 for a win, .5 for a tie and 0
+                                            // for a loss against the opponent's game in the same
+                                            // column. They are recomputed on every read, so an
+                                            // opponent's later score settles them.
+                                            double points = score > oppscore1 ? 1 : score == oppscore1 ? .5 : 0;
                                             if (g != null)
                                             {
-                                                if (g.Scratch != score)
+                                                if (g.Scratch != score || (isPoints && g.Points != points))
                                                 {
                                                     scorechanges.Add(g);
                                                     g.Scratch = score;
-                                                    // The game's points are 1 for a win, .5 for a tie
-                                                    // and 0 for a loss against the opponent's game in
-                                                    // the same column. The points are only recomputed
-                                                    // when the scratch score changes.
-                                                    g.Points = g.Scratch > oppscore1 ? 1 : g.Scratch == oppscore1 ? .5 : 0;
+                                                    g.Points = points;
                                                 }
                                             }
                                         }
                                         if (handicap != null)
                                         {
                                             var g = squadbowler.Games.SingleOrDefault(x => x.GameNo == firstgame + 1);
+                                            double points = handicap > oppscore2 ? 1 : handicap == oppscore2 ? .5 : 0;
                                             if (g != null)
                                             {
-                                                if (g.Scratch != handicap)
+                                                if (g.Scratch != handicap || (isPoints && g.Points != points))
                                                 {
                                                     scorechanges.Add(g);
                                                     g.Scratch = handicap;
-                                                    g.Points = g.Scratch > oppscore2 ? 1 : g.Scratch == oppscore2 ? .5 : 0;
+                                                    g.Points = points;
                                                 }
                                             }
                                         }
                                         if (total != null)
                                         {
                                             var g = squadbowler.Games.SingleOrDefault(x => x.GameNo == firstgame + 2);
+                                            double points = total > oppscore3 ? 1 : total == oppscore3 ? .5 : 0;
                                             if (g != null)
                                             {
-                                                if (g.Scratch != total)
+                                                if (g.Scratch != total || (isPoints && g.Points != points))
                                                 {
                                                     scorechanges.Add(g);
                                                     g.Scratch = total;
-                                                    g.Points = g.Scratch > oppscore3 ? 1 : g.Scratch == oppscore3 ? .5 : 0;
+                                                    g.Points = points;
                                                 }
                                             }
                                         }
@@ -614,8 +628,8 @@ namespace Simpler.Tenpin.Sprint
             // Copies the tables in, edits the copies and copies them back, so the scoring system
             // sees the changes under its native names.
             string dir = string.Format("{0}\\{1}", MASTERDBF, target);
-            // The files are copied before the folder check below. A missing folder therefore
-            // throws here and is never caught.
+            if (!Directory.Exists(dir))
+                return false;
             File.Copy(dir + "\\bowlers." + target, dir + "\\bowlers.dbf", true);
             File.Copy(dir + "\\teams." + target, dir + "\\teams.dbf", true);
             if (Directory.Exists(dir))
@@ -655,6 +669,8 @@ namespace Simpler.Tenpin.Sprint
             }
             string comscoreCode = DataService.GetSquad(squadid).ComscoreCode;
             string dir = string.Format("{0}\\{1}", MASTERDBF, comscoreCode);
+            if (!Directory.Exists(dir))
+                return false;
             File.Copy(dir + "\\bowlers." + comscoreCode, dir + "\\bowlers.dbf", true);
             File.Copy(dir + "\\teams." + comscoreCode, dir + "\\teams.dbf", true);
             if (Directory.Exists(dir))
