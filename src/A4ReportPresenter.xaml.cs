@@ -29,9 +29,6 @@ namespace Simpler.Tenpin.Sprint
         }
         private bool DoReport(ObservableCollection<object> dataOC, string reportName)
         {
-            // A new C1Report replaces the previous one before the empty check, so after an aborted
-            // call the export buttons act on a report that was never loaded.
-            report = new C1Report();
             #region Load
             // A non-null but empty collection aborts with a message and returns false, so callers
             // skip field setting and RefreshView. A null collection is not treated as "no data":
@@ -44,6 +41,9 @@ namespace Simpler.Tenpin.Sprint
             else if (dataOC == null)
                 dataOC = new ObservableCollection<object>();
             #endregion
+            // The report is replaced only once there is data, so after an aborted call the
+            // export buttons still act on the report shown.
+            report = new C1Report();
             report.Load(REPORTDEFINITIONPATH, reportName);
             // The ReportDataSource is kept in a field as well as assigned to the report's
             // recordset.
@@ -127,11 +127,9 @@ namespace Simpler.Tenpin.Sprint
                 report.Sections.PageHeader.Fields["squadLabel"].Text = "Male Matchplay Draw Master";
                 RefreshView();
             }
+            if (this.Id == null)
+                Id = "Male Matchplay Draw Master";
         }
-        /// <summary>
-        /// Unlike ObjectiveResult, this never sets Id, so exporting before any other report has set
-        /// it fails on Id.ToString().
-        /// </summary>
         internal void MaleMatchplayResult()
         {
             // This always uses objective 2 and the match-play layout.
@@ -145,6 +143,8 @@ namespace Simpler.Tenpin.Sprint
                 report.Sections.PageHeader.Fields["eventName"].Text = DataService.Settings.Title;
                 RefreshView();               
             }
+            if (this.Id == null)
+                Id = d.Title;
         }
 
         internal void MatchplayDrawFemale()
@@ -180,6 +180,8 @@ namespace Simpler.Tenpin.Sprint
                 report.Sections.PageHeader.Fields["squadLabel"].Text = "Female Matchplay Draw Master";
                 RefreshView();
             }
+            if (this.Id == null)
+                Id = "Female Matchplay Draw Master";
         }
         /// <summary>
         /// The anonymous row property names must match the field names in the report definitions,
@@ -227,8 +229,7 @@ namespace Simpler.Tenpin.Sprint
         #region Exports
         private void txtexport_click(object sender, RoutedEventArgs e)
         {
-            // Each export does nothing until a report has been created, but it still depends on Id
-            // being set.
+            // Each export does nothing until a report has been created; every report sets Id.
             if (this.report != null)
             {
                 SaveFileDialog saveDialog = new SaveFileDialog

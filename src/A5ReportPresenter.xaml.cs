@@ -38,10 +38,6 @@ namespace Simpler.Tenpin.Sprint
                               string reportName
                               )
         {
-            // A new report is assigned even when there is no data, so an export after an empty run
-            // renders this unloaded report instead of the previous one.
-            report = new C1Report();
-            
             // An empty data set shows a message and returns false. Callers then skip setting
             // header fields and refreshing the view.
             if (dataOC.Count < 1)
@@ -51,7 +47,9 @@ namespace Simpler.Tenpin.Sprint
             }
             
             // The definition file sits next to the executable, and reportName must match a report
-            // defined inside it.
+            // defined inside it. The report is replaced only once there is data, so an export
+            // after an empty run renders the report still shown.
+            report = new C1Report();
             report.Load(REPORTDEFINITIONPATH, reportName);
             report.DataSource.Recordset = datasource = new ReportDataSource(dataOC);
             return true;
@@ -66,7 +64,7 @@ namespace Simpler.Tenpin.Sprint
         
         internal void LaneCards(int squad)
         {
-            ConcurrentDictionary<int, ConcurrentBag<object>> dict = new ConcurrentDictionary<int, ConcurrentBag<object>>();
+            ConcurrentDictionary<int, ConcurrentQueue<object>> dict = new ConcurrentDictionary<int, ConcurrentQueue<object>>();
             var sq = DataService.GetSquad((int)squad);
             Id = sq.Title;
             var gs = DataService.GetSquadCards((int)squad).OrderBy(x => x.Lane).ThenBy(x => x.GameNo).ThenBy(x => x.Bowler);
@@ -75,7 +73,7 @@ namespace Simpler.Tenpin.Sprint
             // even lane with no odd partner in the data gets no card.
             gs.Select(x => x.Lane).Where(x => x % 2 != 0).Distinct().AsParallel().ForAll((l) =>
             {
-                ConcurrentBag<object> processed = new ConcurrentBag<object>();
+                ConcurrentQueue<object> processed = new ConcurrentQueue<object>();
                 // Every pair gets a row for each game between the squad's lowest and highest game
                 // number, even if nobody bowled on it. For games 1 to 3 that is three rows per
                 // pair, with blank names where the lane is empty.
@@ -91,7 +89,7 @@ namespace Simpler.Tenpin.Sprint
                     var b4 = l2.ElementAtOrDefault(0);
                     var b5 = l2.ElementAtOrDefault(1);
                     var b6 = l2.ElementAtOrDefault(2);
-                    processed.Add(new
+                    processed.Enqueue(new
                     {
                         lane1 = l.ToString(),
                         lane2 = (l + 1).ToString(),
@@ -113,7 +111,7 @@ namespace Simpler.Tenpin.Sprint
                     });
                 }
                 // Each odd lane is handled by exactly one parallel worker, so the key is added
-                // once and the update delegate is not reached in practice. The bag holds that
+                // once and the update delegate is not reached in practice. The queue holds that
                 // pair's rows for every game.
                 dict.AddOrUpdate(l, processed, (key, oldValue) => oldValue = processed);
 
@@ -121,8 +119,7 @@ namespace Simpler.Tenpin.Sprint
             
             List<object> results = new List<object>();
             // The parallel loop finishes lanes in any order, so the pairs are put back in
-            // ascending lane order here. Rows inside one bag are not ordered, so games within a
-            // pair are not guaranteed to come out in game order.
+            // ascending lane order here. Rows inside one queue keep their game order.
             foreach (var l in dict.Keys.OrderBy(x => x))
             {
                 results.AddRange(dict[l]);
@@ -143,14 +140,14 @@ namespace Simpler.Tenpin.Sprint
 
         internal void MatchCards(int squad)
         {
-            ConcurrentDictionary<int, ConcurrentBag<object>> dict = new ConcurrentDictionary<int, ConcurrentBag<object>>();
+            ConcurrentDictionary<int, ConcurrentQueue<object>> dict = new ConcurrentDictionary<int, ConcurrentQueue<object>>();
             var sq = DataService.GetSquad((int)squad);
             Id = sq.Title;
             var gs = DataService.GetSquadMatchCards((int)squad).OrderBy(x => x.Lane).ThenBy(x => x.GameNo).ThenBy(x => x.Bowler);
 
             gs.Select(x => x.Lane).Where(x => x % 2 != 0).Distinct().AsParallel().ForAll((l) =>
             {
-                ConcurrentBag<object> processed = new ConcurrentBag<object>();
+                ConcurrentQueue<object> processed = new ConcurrentQueue<object>();
                 for (var g = gs.Min(x => x.GameNo); g <= gs.Max(x => x.GameNo); g++)
                 {
                     var l1 = gs.Where(x => x.GameNo == g && x.Lane == l).Distinct().OrderBy(x => x.Bowler);
@@ -161,7 +158,7 @@ namespace Simpler.Tenpin.Sprint
                     var b4 = l2.ElementAtOrDefault(0);
                     var b5 = l2.ElementAtOrDefault(1);
                     var b6 = l2.ElementAtOrDefault(2);
-                    processed.Add(new
+                    processed.Enqueue(new
                     {
                         lane1 = l.ToString(),
                         lane2 = (l + 1).ToString(),
@@ -216,9 +213,9 @@ namespace Simpler.Tenpin.Sprint
                 {
                     var lane = gs.Single(x => x.Bowler == bowler && x.GameNo == game).Lane;
                     // Single throws if a bowler has two rows in one game, or if the partner lane
-                    // has no bowler or more than one. The partner lane is the other half of the
-                    // pair: lane 4 pairs with 3, lane 3 with 4.
-                    results.Add(new { Draw = bowler, game = game, lane = lane, partner = gs.Single(x => x.GameNo == game && x.Lane == ((lane % 2 == 0 ? lane - 1 : lane + 1))).Bowler });
+                    // has more than one bowler; an empty partner lane prints blank. The partner
+                    // lane is the other half of the pair: lane 4 pairs with 3, lane 3 with 4.
+                    results.Add(new { Draw = bowler, game = game, lane = lane, partner = gs.Where(x => x.GameNo == game && x.Lane == ((lane % 2 == 0 ? lane - 1 : lane + 1))).Select(x => x.Bowler).SingleOrDefault() ?? string.Empty });
                 }
             }
 
@@ -241,7 +238,7 @@ namespace Simpler.Tenpin.Sprint
                 foreach (var game in gs.Where(x => x.Bowler == bowler).Select(x => x.GameNo).OrderBy(x => x))
                 {
                     var lane = gs.Single(x => x.Bowler == bowler && x.GameNo == game).Lane;
-                    results.Add(new { Draw = bowler, game = game, lane = lane, partner = gs.Single(x => x.GameNo == game && x.Lane == ((lane % 2 == 0 ? lane - 1 : lane + 1))).Bowler });
+                    results.Add(new { Draw = bowler, game = game, lane = lane, partner = gs.Where(x => x.GameNo == game && x.Lane == ((lane % 2 == 0 ? lane - 1 : lane + 1))).Select(x => x.Bowler).SingleOrDefault() ?? string.Empty });
                 }
             }
 
@@ -261,7 +258,7 @@ namespace Simpler.Tenpin.Sprint
                     AddExtension = true,
                     FileName = Id.ToString(),
                     DefaultExt = ".txt",
-                    Filter = "Text files (*.txt)|All files (*.*)"
+                    Filter = "Text files (*.txt)|*.txt|All files (*.*)|*.*"
                 };
 
                 // Show save file dialog box
@@ -270,8 +267,8 @@ namespace Simpler.Tenpin.Sprint
                 // Process save file dialog box results
                 if (result == true && !string.IsNullOrEmpty(dlg.FileName))
                 {
-                    // This renders the last report that was built, not necessarily the one
-                    // currently shown, if a later build failed.
+                    // This renders the report currently shown; a later build that found no
+                    // data leaves it in place.
                     report.RenderToFile(dlg.FileName, FileFormatEnum.Text);
 
                 }
@@ -287,7 +284,7 @@ namespace Simpler.Tenpin.Sprint
                     AddExtension = true,
                     FileName = Id.ToString(),
                     DefaultExt = ".xls",
-                    Filter = "Excel files (*.xls)|All files (*.*)"
+                    Filter = "Excel files (*.xls)|*.xls|All files (*.*)|*.*"
                 };
 
                 // Show save file dialog box
@@ -312,7 +309,7 @@ namespace Simpler.Tenpin.Sprint
                     AddExtension = true,
                     FileName = Id.ToString(),
                     DefaultExt = ".html",
-                    Filter = "HTML files (*.html)|All files (*.*)"
+                    Filter = "HTML files (*.html)|*.html|All files (*.*)|*.*"
                 };
 
                 // Show save file dialog box

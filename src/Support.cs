@@ -71,7 +71,9 @@ namespace Simpler.Tenpin.Sprint
         {
             //can be pretty simple stuff, though, excludes 'orderby' etc so:  have to select prop on dataitem
             PropertyInfo prop = Collection[0].GetType().GetProperty(sort);
-            Collection.OrderByDescending(x => prop);
+            var sorted = Collection.OrderByDescending(x => prop.GetValue(x, null)).ToList();
+            for (int i = 0; i < sorted.Count; i++)
+                Collection.Move(Collection.IndexOf(sorted[i]), i);
         }
         #region IC1ReportRecordset Members
 
