@@ -73,9 +73,7 @@ namespace Simpler.Tenpin.Sprint
                 SpawnTab("Settings", new CfgMain()); //Settings
                 SpawnTab("Objectives", new CfgObjectives()); //Objectives
                 SpawnTab("Squads", new CfgSquads()); //Squads
-                // The header "Pathways" differs from the Progressions button's header, so the same
-                // panel can end up in two tabs.
-                SpawnTab("Pathways", new CfgProgressions()); //Pathways
+                SpawnTab("Progressions", new CfgProgressions()); //Pathways
             }
         }
 
@@ -220,8 +218,8 @@ namespace Simpler.Tenpin.Sprint
                 // The archive is created at the chosen path, and the database file named by
                 // DataService.FILENAME is added as an entry.
                 C1.C1Zip.C1ZipFile zip = new C1.C1Zip.C1ZipFile(sfd.FileName);
-                zip.Entries.Add(DataService.FILENAME);
                 zip.CompressionLevel = C1.C1Zip.CompressionLevelEnum.BestCompression;
+                zip.Entries.Add(DataService.FILENAME);
             }
         }
 

@@ -47,6 +47,7 @@ namespace Simpler.Tenpin.Sprint
 
             //Setup loader
             loader.DoWork += loader_DoWork;
+            loader.RunWorkerCompleted += worker_RunWorkerCompleted;
         }
 
         void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -56,6 +57,10 @@ namespace Simpler.Tenpin.Sprint
 
             //Update cursor
             this.Cursor = Cursors.Arrow;
+
+            //Listing or opening events failed
+            if (e.Error != null)
+                MessageBox.Show("Unable to load the events: " + e.Error.Message);
         }
 
         /// <summary>

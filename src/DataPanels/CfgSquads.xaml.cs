@@ -138,6 +138,7 @@ namespace Simpler.Tenpin.Sprint.DataPanels
     {
       Mouse.OverrideCursor = Cursors.Wait;
       var selectedSquad = (SquadViewModel)dataGrid.SelectedItem;
+      if (selectedSquad == null) { Mouse.OverrideCursor = null; return; }
       var a5 = new A5ReportPresenter();
       a5.LaneCards(selectedSquad.Id);
       App.MainDockWindow.SpawnTab("Lane Cards", a5);
@@ -148,6 +149,7 @@ namespace Simpler.Tenpin.Sprint.DataPanels
     {
       Mouse.OverrideCursor = Cursors.Wait;
       var selectedSquad = (SquadViewModel)dataGrid.SelectedItem;
+      if (selectedSquad == null) { Mouse.OverrideCursor = null; return; }
       var a5 = new A5ReportPresenter();
       a5.MatchCards(selectedSquad.Id);
       App.MainDockWindow.SpawnTab("Matchplay Cards " + selectedSquad.Id, a5);
@@ -315,10 +317,13 @@ namespace Simpler.Tenpin.Sprint.DataPanels
       { BowlerId = squad.BowlerId, Average = squad.Average};
 
       // Carried games are the games with a scratch score in the source squad plus any games that
-      // squad had already carried in. For example, 3 scored games plus 2 carried gives 5.
+      // squad had already carried in. For example, 3 scored games plus 2 carried gives 5. The
+      // pinfall carries in the same way; the handicap pinfall is the bowler's total in the source
+      // squad's handicap objective, or the scratch pinfall where it has none.
       sq.CarryGames = bowlerInSquad.Games.Count(x => x.Scratch.HasValue) + (squad.CarryGames ?? 0);
-      sq.CarryHandicap = bowlerInSquad.ScratchTotal;
-      sq.CarryScratch = bowlerInSquad.ScratchTotal;
+      sq.CarryScratch = bowlerInSquad.ScratchTotal + (squad.CarryScratch ?? 0);
+      var hcpObjective = DataService.GetSquad(squad.SquadId).Objectives.Select(DataService.GetObjective).FirstOrDefault(x => x.IsHcp);
+      sq.CarryHandicap = hcpObjective == null ? sq.CarryScratch : DataService.GetObjectiveStandings(hcpObjective.Id).Bowlers.First(x => x.BowlerId == squad.BowlerId && x.SquadId == squad.SquadId).Total;
       sq.DrawNumber = squad.Rank;
       sq.ComscoreId = squad.Rank;
       sq.Rank = squad.Rank;

@@ -68,8 +68,19 @@ namespace Simpler.Tenpin.Sprint.DataPanels
             if (events.SelectedValue == null) return;
 
             Mouse.OverrideCursor = Cursors.Wait;
-          
-            var downloadedBowlers = TenpinResultsWebAPI.GetTrophyQualifiers((int)events.SelectedValue, slug.Text, 0);
+
+            // A failed download imports nothing and says why.
+            List<TrophyQualifier> downloadedBowlers;
+            try
+            {
+                downloadedBowlers = TenpinResultsWebAPI.GetTrophyQualifiers((int)events.SelectedValue, slug.Text, 0);
+            }
+            catch (Exception ex)
+            {
+                Mouse.OverrideCursor = null;
+                MessageBox.Show("Unable to download the qualifiers: " + ex.Message);
+                return;
+            }
             foreach (var b in downloadedBowlers)
             {
                 // A missing average is stored as 0.
@@ -229,15 +240,23 @@ namespace Simpler.Tenpin.Sprint.DataPanels
 
             // Only six-character memberships not already marked silver are looked up, so a bowler
             // who is already silver is never reset to false.
-            bowlers.Where(x => !string.IsNullOrEmpty(x.Membership) && !x.IsSilver && x.Membership.Length == 6).AsParallel().ForAll(m =>
-                {
-                    var response =
-                        TenpinResultsWebAPI.PostAndReturnAsync(string.Empty,
-                                                               "Utility/SoftwareSilverLookup/" + m.Membership);
-                    // Any reply other than the exact text "true", including an empty one, clears
-                    // the flag.
-                    m.IsSilver = (response == "true");
-                });
+            // A failed lookup leaves its bowler as it was; the others are still saved.
+            try
+            {
+                bowlers.Where(x => !string.IsNullOrEmpty(x.Membership) && !x.IsSilver && x.Membership.Length == 6).AsParallel().ForAll(m =>
+                    {
+                        var response =
+                            TenpinResultsWebAPI.PostAndReturnAsync(string.Empty,
+                                                                   "Utility/SoftwareSilverLookup/" + m.Membership);
+                        // Any reply other than the exact text "true", including an empty one, clears
+                        // the flag.
+                        m.IsSilver = (response == "true");
+                    });
+            }
+            catch (AggregateException ex)
+            {
+                MessageBox.Show("Some silver lookups failed: " + ex.InnerException.Message);
+            }
 
 
             // Saves the whole list, not just the changed bowlers, after every parallel lookup has
@@ -253,10 +272,17 @@ namespace Simpler.Tenpin.Sprint.DataPanels
             Mouse.OverrideCursor = Cursors.Wait;
             // Only bowlers with no membership are looked up; the reply string is stored as given,
             // even if empty.
-            bowlers.Where(x => string.IsNullOrEmpty(x.Membership)).AsParallel().ForAll(m =>
+            try
             {
-                m.Membership = TenpinResultsWebAPI.PostAndReturnAsync(string.Empty, "Utility/SoftwareMembershipLookup/" + m.Firstname + "/" + m.Surname);
-            });
+                bowlers.Where(x => string.IsNullOrEmpty(x.Membership)).AsParallel().ForAll(m =>
+                {
+                    m.Membership = TenpinResultsWebAPI.PostAndReturnAsync(string.Empty, "Utility/SoftwareMembershipLookup/" + m.Firstname + "/" + m.Surname);
+                });
+            }
+            catch (AggregateException ex)
+            {
+                MessageBox.Show("Some membership lookups failed: " + ex.InnerException.Message);
+            }
 
             DataService.SaveBowlers(bowlers);
 

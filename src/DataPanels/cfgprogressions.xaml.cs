@@ -125,7 +125,10 @@ namespace Simpler.Tenpin.Sprint.DataPanels
                 var bowlersInThisSquad = DataService.GetBowlersInSquad(progression.SourceSquad.Value);
                 var allgames = DataService.GetBowlerGamesInSquad(progression.SourceSquad.Value);
 
-                bowlersInThisSquad.ToList().ForEach(x =>
+                // The rule's gender, skip and count apply in rank order, as for an objective; a
+                // rule with no count moves every bowler in scope.
+                bowlersInThisSquad.Where(x => x.Gender == progression.Gender || progression.Gender == Integration.Gender.Both).OrderBy(x => x.Rank)
+                    .Skip(progression.SkipNumber ?? 0).Take(progression.Number ?? bowlersInThisSquad.Count).ToList().ForEach(x =>
                     {
                         // Single throws unless every bowler in the source squad has exactly one
                         // games entry.

@@ -79,9 +79,13 @@ namespace Simpler.Tenpin.Sprint.DataPanels
 
         private void DataService_OnSquadMembersChanged(int squadId)
         {
-            // The squadId argument is not compared with this squad, so any squad membership change
-            // reloads this panel and replaces unsaved edits. Invoke marshals to the UI thread
-            // because the event may come from another thread.
+            // Only a membership change in this squad reloads this panel. Invoke marshals to the UI
+            // thread because the event may come from another thread.
+            if (squadId != this.squad)
+            {
+                return;
+            }
+
             this.Dispatcher.Invoke(() =>
             {
                 this.detailGrid.ItemsSource = this.Bowlers = DataService.GetBowlerGamesInSquad(this.squad);

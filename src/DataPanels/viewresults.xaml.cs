@@ -27,10 +27,7 @@ namespace Simpler.Tenpin.Sprint.DataPanels
         {
             this.InitializeComponent();
             this.Loaded += this.ViewResults_Loaded;
-
-            DataService.OnObjectiveMembersChanged += this.DataService_OnObjectiveMembersChanged;
-            DataService.OnObjectiveScoresChanged += this.DataService_OnObjectiveScoresChanged;
-            DataService.OnObjectiveDetailsUpdated += this.DataService_OnObjectiveDetailsUpdated;
+            this.Unloaded += this.ViewResults_Unloaded;
 
             // cursors
             Mouse.OverrideCursor = Cursors.Wait;
@@ -40,6 +37,11 @@ namespace Simpler.Tenpin.Sprint.DataPanels
 
         private void ViewResults_Loaded(object sender, RoutedEventArgs e)
         {
+            // The window follows the data only while it is shown; Unloaded lets it go.
+            DataService.OnObjectiveMembersChanged += this.DataService_OnObjectiveMembersChanged;
+            DataService.OnObjectiveScoresChanged += this.DataService_OnObjectiveScoresChanged;
+            DataService.OnObjectiveDetailsUpdated += this.DataService_OnObjectiveDetailsUpdated;
+
             if (this.objList.Items.Count > 0)
             {
                 // Setting the index raises ComboBox_SelectionChanged, which shows the first
@@ -49,6 +51,13 @@ namespace Simpler.Tenpin.Sprint.DataPanels
 
             Mouse.OverrideCursor = null;
             App.MainDockWindow.UpdateStatus("Results window loaded");
+        }
+
+        private void ViewResults_Unloaded(object sender, RoutedEventArgs e)
+        {
+            DataService.OnObjectiveMembersChanged -= this.DataService_OnObjectiveMembersChanged;
+            DataService.OnObjectiveScoresChanged -= this.DataService_OnObjectiveScoresChanged;
+            DataService.OnObjectiveDetailsUpdated -= this.DataService_OnObjectiveDetailsUpdated;
         }
 
         /// <summary>
@@ -108,10 +117,10 @@ namespace Simpler.Tenpin.Sprint.DataPanels
         /// </summary>
         /// <param name="sender">Object making the call.</param>
         /// <param name="e">Event arguments supplied.</param>
-        private void publish_click(object sender, RoutedEventArgs e)
+        private async void publish_click(object sender, RoutedEventArgs e)
         {
-            // The wait cursor is reset at the end of this method, but not if a step before it
-            // throws.
+            // The wait cursor is reset at the end of this method, but not if a step before the
+            // posts throws.
             Mouse.OverrideCursor = Cursors.Wait;
             App.MainDockWindow.UpdateStatus("Web publish in progress...");
             SprintEventPublishModel request = new SprintEventPublishModel();
@@ -187,17 +196,24 @@ namespace Simpler.Tenpin.Sprint.DataPanels
                 }
             }
 
-            // The returned value is not awaited here, so the completion status below follows the
-            // calls being made, not any confirmation from the server.
-            TenpinResultsWebAPI.PostAsync(request, "SprintData/PostSprintData");
-            
-            if (eliminationrounds.Count > 0)
+            // The posts are awaited, so the status reports what the server answered.
+            try
             {
-                // Match rounds are posted only when at least one pairing was built.
-                TenpinResultsWebAPI.PostAsync(eliminationrounds, "MutliData/PostMultiData");
+                await TenpinResultsWebAPI.PostAsync(request, "SprintData/PostSprintData");
+
+                if (eliminationrounds.Count > 0)
+                {
+                    // Match rounds are posted only when at least one pairing was built.
+                    await TenpinResultsWebAPI.PostAsync(eliminationrounds, "MutliData/PostMultiData");
+                }
+
+                App.MainDockWindow.UpdateStatus("Web publish completed!");
+            }
+            catch (Exception ex)
+            {
+                App.MainDockWindow.UpdateStatus("Web publish failed: " + ex.Message);
             }
 
-            App.MainDockWindow.UpdateStatus("Web publish completed!");
             Mouse.OverrideCursor = null;
         }
         
@@ -294,8 +310,13 @@ namespace Simpler.Tenpin.Sprint.DataPanels
         /// <param name="e">System.Windows.RoutedEventArgs.</param>
         private void print_click(object sender, RoutedEventArgs e)
         {
-            // A selected objective is required; with none, obj is null and reading obj.Id throws.
+            // A selected objective is required; with none there is nothing to print.
             var obj = (ObjectivesViewModel)this.objList.SelectedItem;
+            if (obj == null)
+            {
+                return;
+            }
+
             A4ReportPresenter p = new A4ReportPresenter();
             p.ObjectiveResult(obj.Id);
             // The report opens in a tab titled with the objective name.
@@ -310,6 +331,11 @@ namespace Simpler.Tenpin.Sprint.DataPanels
         private void printLandscape_click(object sender, RoutedEventArgs e)
         {
             var obj = (ObjectivesViewModel)this.objList.SelectedItem;
+            if (obj == null)
+            {
+                return;
+            }
+
             A4ReportPresenter p = new A4ReportPresenter();
             // This is the same as print_click, but it uses the landscape report layout.
             p.ObjectiveResultLS(obj.Id);

@@ -90,8 +90,10 @@ namespace Simpler.Tenpin.Sprint.Panels.Dialogs
                     return;
 
             }
-            // Squads holds the ids and SquadVMs the rows shown; both must be updated together.
-            // Nothing here stops the same squad being added twice.
+            // Squads holds the ids and SquadVMs the rows shown; both must be updated together. A
+            // squad the bowler already has is not added again.
+            if (bowler.Squads.Contains(squad.Id))
+                return;
             bowler.Squads.Add(squad.Id);
 
             var sq = squads.Single(x => x.Id == squad.Id);
