@@ -972,10 +972,12 @@ namespace Simpler.Tenpin.Sprint
 				{
 					var bower = db.Bowlers.Single(x=>x.BowlerId==obj.BowlerId);
 					int? draw = db.BowlerSquads.Single(x => x.BowlerId == obj.BowlerId && x.SquadId == obj.SquadId).DrawPosition;
-					// Finds the pairing for this round that contains the bowler's draw position.
-					// The opponent is whichever team in that pairing is not this bowler's.
+					// Finds the pairing for this round, for the bowler's gender, that contains the
+					// bowler's draw position. The opponent is whichever team in that pairing is not
+					// this bowler's.
 					var ldd = db.LaneDrawDetails.SingleOrDefault(x => x.RoundNumber == obj.GameNo &&
 					                                                  (draw == x.LeftTeam || draw == x.RightTeam) &&
+					                                                  (x.Gender == bower.Gender || x.Gender == 2) &&
 					                                                  x.LaneDrawId == squad.LaneDrawId);
 					int opponent = ldd.RightTeam == draw ? ldd.LeftTeam : ldd.RightTeam;
 					// The opponent is the bowler in this squad with the opposing draw position and

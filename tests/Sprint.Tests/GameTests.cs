@@ -105,11 +105,12 @@ namespace Simpler.Tenpin.Sprint.Tests
 			Assert.Equal(200, DataService.GetBowlerGamesInSquad(plain).Single().ScratchTotal);
 
 			var draw = new LaneDrawMeta { Name = "Pairs", Teams = 3 };
-			draw.LaneDrawDetails.Add(new LaneDrawDetail { RoundNumber = 1, LeftLane = 1, LeftTeam = 1, RightTeam = 2, Gender = 2 });
-			draw.LaneDrawDetails.Add(new LaneDrawDetail { RoundNumber = 1, LeftLane = 3, LeftTeam = 3, RightTeam = 4, Gender = 2 });
+			draw.LaneDrawDetails.Add(new LaneDrawDetail { RoundNumber = 1, LeftLane = 1, LeftTeam = 1, RightTeam = 2, Gender = 0 });
+			draw.LaneDrawDetails.Add(new LaneDrawDetail { RoundNumber = 1, LeftLane = 3, LeftTeam = 1, RightTeam = 2, Gender = 1 });
+			draw.LaneDrawDetails.Add(new LaneDrawDetail { RoundNumber = 1, LeftLane = 5, LeftTeam = 3, RightTeam = 4, Gender = 2 });
 			WriteDraws(draw);
 			int squad = NewSquad("M", 1, objective);
-			Squad(squad, 1, 4, 1, 1, 1);
+			Squad(squad, 1, 6, 1, 1, 1);
 			int ann = NewBowler("Ann", Gender.Male, 180);
 			int bob = NewBowler("Bob", Gender.Male, 200);
 			int odd = NewBowler("Odd", Gender.Male, 200);
