@@ -256,18 +256,18 @@ namespace Simpler.Tenpin.Sprint
 			List<SquadViewModel> squads = GetSquads().ToList();
 			List<ObjectivesViewModel> objectives = GetObjectives().ToList();
 			List<ProgressionViewModel> rules = GetProgressionRules().ToList();
-			ConfigurationViewModel event_ = GetConfig();
+			ConfigurationViewModel config = GetConfig();
 			// Change for new event!!
-			event_.Title = "Clone of " + event_.Title;
+			config.Title = "Clone of " + config.Title;
 			// The clone keeps the same calendar, moved one year on. Squad start dates below get
 			// the same shift.
-			event_.StartDate = event_.StartDate.AddYears(1);
+			config.StartDate = config.StartDate.AddYears(1);
 			// A new event id gives the clone a distinct file name. That name is built from the
 			// date, slug and id.
-			event_.EventId = Guid.NewGuid();
+			config.EventId = Guid.NewGuid();
 
-			CreateNewDatafile(event_);
-			SaveConfig(event_);
+			CreateNewDatafile(config);
+			SaveConfig(config);
 			// Saving gives each row the new file's id, so links and rules are moved onto them.
 			List<int> oldObjectives = objectives.Select(x => x.Id).ToList();
 			List<int> oldSquads = squads.Select(x => x.Id).ToList();
@@ -363,7 +363,7 @@ namespace Simpler.Tenpin.Sprint
 								meta.LaneDrawDetails.Add(new LaneDrawDetail
 								{
 									RoundNumber = Convert.ToInt32(subNode.Attributes["Number"].Value),
-									Gender = 1,
+									Gender = (int)Gender.Female,
 									LeftLane = Convert.ToInt32(lane.Attributes["Lane"].Value) + autoLane,
 									LeftTeam = Convert.ToInt32(lane.Attributes["Left"].Value),
 									RightTeam = Convert.ToInt32(lane.Attributes["Right"].Value)
@@ -390,11 +390,11 @@ namespace Simpler.Tenpin.Sprint
 			switch (gender.ToUpper())
 			{
 				case "M":
-					return 0;
+					return (int)Gender.Male;
 				case "F":
-					return 1;
+					return (int)Gender.Female;
 				case "X":
-					return 2;
+					return (int)Gender.Both;
 
 				default:
 					throw new ApplicationException("Unknown value in Gender field during xml processing of Default Draws. What is " + gender + "?");
@@ -926,12 +926,12 @@ namespace Simpler.Tenpin.Sprint
 					{
 						// Gender 2 in a draw line matches bowlers of any gender. Gender 0 or 1
 						// matches only bowlers of that gender.
-						foreach (BowlerSquad bowler in db.BowlerSquads.Where( x=>(x.Bowler.Gender == drawline.Gender || drawline.Gender == 2) && x.DrawPosition == drawline.LeftTeam && x.SquadId == squad.SquadId))
+						foreach (BowlerSquad bowler in db.BowlerSquads.Where( x=>(x.Bowler.Gender == drawline.Gender || drawline.Gender == (int)Gender.Both) && x.DrawPosition == drawline.LeftTeam && x.SquadId == squad.SquadId))
 						{
 							SetGameLane(bowler.BowlerId, squad.SquadId, drawline.RoundNumber, (drawline.LeftLane + squad.LeftLane) - 1);
 							db.SubmitChanges();
 						}
-						foreach (BowlerSquad bowler in db.BowlerSquads.Where(x => (x.Bowler.Gender == drawline.Gender || drawline.Gender == 2) && x.DrawPosition == drawline.RightTeam && x.SquadId == squad.SquadId))
+						foreach (BowlerSquad bowler in db.BowlerSquads.Where(x => (x.Bowler.Gender == drawline.Gender || drawline.Gender == (int)Gender.Both) && x.DrawPosition == drawline.RightTeam && x.SquadId == squad.SquadId))
 						{
 							SetGameLane(bowler.BowlerId, squad.SquadId, drawline.RoundNumber, drawline.LeftLane + squad.LeftLane);
 							db.SubmitChanges();
@@ -970,20 +970,20 @@ namespace Simpler.Tenpin.Sprint
 				// branch.
 				if (squad.LaneDraw != null && string.IsNullOrEmpty(squad.LaneDraw.Calculation))
 				{
-					var bower = db.Bowlers.Single(x=>x.BowlerId==obj.BowlerId);
+					var bowler = db.Bowlers.Single(x=>x.BowlerId==obj.BowlerId);
 					int? draw = db.BowlerSquads.Single(x => x.BowlerId == obj.BowlerId && x.SquadId == obj.SquadId).DrawPosition;
 					// Finds the pairing for this round, for the bowler's gender, that contains the
 					// bowler's draw position. The opponent is whichever team in that pairing is not
 					// this bowler's.
 					var ldd = db.LaneDrawDetails.SingleOrDefault(x => x.RoundNumber == obj.GameNo &&
 					                                                  (draw == x.LeftTeam || draw == x.RightTeam) &&
-					                                                  (x.Gender == bower.Gender || x.Gender == 2) &&
+					                                                  (x.Gender == bowler.Gender || x.Gender == (int)Gender.Both) &&
 					                                                  x.LaneDrawId == squad.LaneDrawId);
 					int opponent = ldd.RightTeam == draw ? ldd.LeftTeam : ldd.RightTeam;
 					// The opponent is the bowler in this squad with the opposing draw position and
 					// the same gender. That matches draws that pair each gender separately.
 					// A draw position with no such bowler (an odd number of bowlers) has no opponent.
-					var oppSquad = db.BowlerSquads.SingleOrDefault(y => y.SquadId == obj.SquadId && y.DrawPosition == opponent && y.Bowler.Gender == bower.Gender);
+					var oppSquad = db.BowlerSquads.SingleOrDefault(y => y.SquadId == obj.SquadId && y.DrawPosition == opponent && y.Bowler.Gender == bowler.Gender);
 					var oppGame = oppSquad == null ? null : db.Games.SingleOrDefault(x => x.SquadId == obj.SquadId && x.GameNumber == ldd.RoundNumber &&
 					                                            x.BowlerId == oppSquad.BowlerId);
 					// A bonus is only settled once both scores are in; until then the earlier
@@ -1174,7 +1174,7 @@ namespace Simpler.Tenpin.Sprint
 			var ret = new ObjectiveResultsViewModel { Title = objective.Title, Id = objectiveId, Bowlers = new List<ObjectiveBowlerResultsViewModel>(), SplitGenders = objective.IsGenderSplit, IsHandicap = objective.IsHandicap };
 			foreach (BowlerSquad bowler in db.SquadObjectives.Where(x=>x.ObjectiveId == objectiveId).SelectMany(x=>x.Squad.BowlerSquads))
 			{
-				var bower = new ObjectiveBowlerResultsViewModel { BowlerId = bowler.BowlerId, Average = bowler.Average > 0 ? bowler.Average : bowler.Bowler.EnteringAverage ?? 0, CarryIn = bowler.CarryinScratch, SquadId = bowler.SquadId ,
+				var standing = new ObjectiveBowlerResultsViewModel { BowlerId = bowler.BowlerId, Average = bowler.Average > 0 ? bowler.Average : bowler.Bowler.EnteringAverage ?? 0, CarryIn = bowler.CarryinScratch, SquadId = bowler.SquadId ,
 										SquadLabel = bowler.Squad.ShortCode, BowlerName = bowler.Bowler.Firstname + " " + bowler.Bowler.Surname,
 										Gender = (Gender)(bowler.Bowler.Gender ?? 0), BonusPer = bowler.BonusPerGame, CarryGames = bowler.CarryinGames};
 				int hcpThisBowler = 0;
@@ -1185,49 +1185,49 @@ namespace Simpler.Tenpin.Sprint
 					// An average above the threshold gives 0.
 					hcpThisBowler = Convert.ToInt32(Math.Floor((objective.HcpThreshold - bowler.Bowler.EnteringAverage.Value)*objective.HcpPercent/100d));
 					hcpThisBowler = hcpThisBowler < 0 ? 0 : hcpThisBowler;
-					bower.Games = bowler.Games.ToTransportList(hcpThisBowler).ToList();
+					standing.Games = bowler.Games.ToTransportList(hcpThisBowler).ToList();
 					// Handicap is added once per game with a non-zero scratch, so unbowled games
 					// earn none. Carried-in handicap is added on top.
-					bower.Total = (bower.Games.Sum(x=>x.Bonus) ?? 0) + (bower.Games.Sum(x=>x.Scratch) ?? 0) + (hcpThisBowler * bower.Games.Count(x=>x.Scratch > 0)) + (bowler.CarryinHandicap ?? 0);
-					bower.Points = bower.Games.Sum(x=>x.Points) ?? 0;
+					standing.Total = (standing.Games.Sum(x=>x.Bonus) ?? 0) + (standing.Games.Sum(x=>x.Scratch) ?? 0) + (hcpThisBowler * standing.Games.Count(x=>x.Scratch > 0)) + (bowler.CarryinHandicap ?? 0);
+					standing.Points = standing.Games.Sum(x=>x.Points) ?? 0;
 				}
 				else
 				{
-					bower.Games = bowler.Games.ToTransportList().ToList();
-					bower.Points = bower.Games.Sum(x=>x.Points);
+					standing.Games = bowler.Games.ToTransportList().ToList();
+					standing.Points = standing.Games.Sum(x=>x.Points);
 					// Without handicap, only carried-in scratch is added. The per-game bonus also
 					// counts only for games with a non-zero scratch.
-					bower.Total = (bowler.CarryinScratch ?? 0) + (bower.Games.Sum(x=>x.Bonus) ?? 0) + (bower.Games.Sum(x=>x.Scratch) ?? 0) + ((bower.BonusPer ?? 0)* bower.Games.Count(x=>x.Scratch > 0));
+					standing.Total = (bowler.CarryinScratch ?? 0) + (standing.Games.Sum(x=>x.Bonus) ?? 0) + (standing.Games.Sum(x=>x.Scratch) ?? 0) + ((standing.BonusPer ?? 0)* standing.Games.Count(x=>x.Scratch > 0));
 				}
 				int i = 1;
 				// Renumbers games from 1 in squad start order and then game order, so games from
 				// several squads read as one sequence.
-				foreach (var game in bower.Games.OrderBy(x=>x.SquadStart).ThenBy(x=>x.GameNo))
+				foreach (var game in standing.Games.OrderBy(x=>x.SquadStart).ThenBy(x=>x.GameNo))
 					game.GameNo = i++;
-				bower.Scratch = (bowler.CarryinScratch ?? 0) + (bower.Games.Sum(x=>x.Scratch) ?? 0);
+				standing.Scratch = (bowler.CarryinScratch ?? 0) + (standing.Games.Sum(x=>x.Scratch) ?? 0);
 				// Carried-in games count toward the divisor, just as carried-in scratch counts
 				// toward the pins. Example: 1000 pins plus 400 carried in, over 5 + 2 games, gives
 				// 200.00.
-				bower.ActualAverage = Math.Round((bower.Scratch/((double)bower.Games.Count(x => x.Scratch > 0) + (bowler.CarryinGames ?? 0))), 2);
-				bower.Firstname = bowler.Bowler.Firstname;
-				bower.Surname = bowler.Bowler.Surname;
-				bower.Membership = bowler.Bowler.Membership;
+				standing.ActualAverage = Math.Round((standing.Scratch/((double)standing.Games.Count(x => x.Scratch > 0) + (bowler.CarryinGames ?? 0))), 2);
+				standing.Firstname = bowler.Bowler.Firstname;
+				standing.Surname = bowler.Bowler.Surname;
+				standing.Membership = bowler.Bowler.Membership;
 
-				ret.Bowlers.Add(bower);
+				ret.Bowlers.Add(standing);
 			}
 
 			foreach (var bowl in db.BowlerObjectives.Where(x=>x.ObjectiveId == objectiveId))
 			{
 				var bowler = bowl.Bowler;
-				var bower = new ObjectiveBowlerResultsViewModel { BowlerId = bowler.BowlerId, Average = bowler.EnteringAverage ?? 0,SquadId = objectiveId, BowlerName = bowler.Firstname + " " + bowler.Surname,
+				var standing = new ObjectiveBowlerResultsViewModel { BowlerId = bowler.BowlerId, Average = bowler.EnteringAverage ?? 0,SquadId = objectiveId, BowlerName = bowler.Firstname + " " + bowler.Surname,
 										Gender = (Gender)(bowler.Gender ?? 0)};
 				int hcpThisBowler = 0;
 				if (objective.IsHandicap)
 				{
 					hcpThisBowler = Convert.ToInt32(Math.Floor((objective.HcpThreshold - bowler.EnteringAverage.Value)*objective.HcpPercent/100d));
 					hcpThisBowler = hcpThisBowler < 0 ? 0 : hcpThisBowler;
-					bower.Games = db.Games.Where(x => x.BowlerId == bowler.BowlerId).ToTransportList(hcpThisBowler).ToList();
-					bower.Total = (bower.Games.Sum(x=>x.Bonus) ?? 0) + (bower.Games.Sum(x=>x.Scratch) ?? 0) + (hcpThisBowler * bower.Games.Count(x=>x.Scratch > 0)) + ((bower.BonusPer ?? 0)* bower.Games.Count(x => x.Scratch > 0));
+					standing.Games = db.Games.Where(x => x.BowlerId == bowler.BowlerId).ToTransportList(hcpThisBowler).ToList();
+					standing.Total = (standing.Games.Sum(x=>x.Bonus) ?? 0) + (standing.Games.Sum(x=>x.Scratch) ?? 0) + (hcpThisBowler * standing.Games.Count(x=>x.Scratch > 0)) + ((standing.BonusPer ?? 0)* standing.Games.Count(x => x.Scratch > 0));
 				}
 				else
 				{
@@ -1236,82 +1236,82 @@ namespace Simpler.Tenpin.Sprint
 					// indexing past the array end throws, and the empty catch swallows it, so
 					// missing appearances add nothing.
 					var mySquads = db.BowlerSquads.Where(x => x.BowlerId == bowler.BowlerId).OrderBy(x=>x.Squad.StartDate).ToArray();
-					bower.Games = new List<GameViewModel>();
+					standing.Games = new List<GameViewModel>();
 					for (int i = 0; i < objective.AppearanceCount; ++i)
 					{
 						try
 						{
 							List<GameViewModel> gameList = db.Games.Where(x => x.BowlerId == bowler.BowlerId && x.SquadId == mySquads[i].SquadId).ToTransportList().ToList();
 							if (gameList.Count > 0)
-								bower.Games.AddRange(gameList);
+								standing.Games.AddRange(gameList);
 						}
 						catch 
 						{ }
 					}
-					bower.Points = bower.Games.Sum(x=>x.Points);
-					bower.Total = (bower.Games.Sum(x=>x.Bonus) ?? 0) + (bower.Games.Sum(x=>x.Scratch) ?? 0) + ((bower.BonusPer ?? 0) * bower.Games.Count(x=>x.Scratch > 0));
+					standing.Points = standing.Games.Sum(x=>x.Points);
+					standing.Total = (standing.Games.Sum(x=>x.Bonus) ?? 0) + (standing.Games.Sum(x=>x.Scratch) ?? 0) + ((standing.BonusPer ?? 0) * standing.Games.Count(x=>x.Scratch > 0));
 				}
 				int j = 1;
-				foreach (var game in bower.Games.OrderBy(x=>x.SquadStart).ThenBy(x=>x.GameNo))
+				foreach (var game in standing.Games.OrderBy(x=>x.SquadStart).ThenBy(x=>x.GameNo))
 					game.GameNo = j++;
 				// The list is reordered by the new numbers so that Last() in the tie-break is the
 				// bowler's latest game.
-				bower.Games = bower.Games.OrderBy(x => x.GameNo).ToList();
-				bower.Scratch = bower.Games.Sum(x => x.Scratch) ?? 0;
+				standing.Games = standing.Games.OrderBy(x => x.GameNo).ToList();
+				standing.Scratch = standing.Games.Sum(x => x.Scratch) ?? 0;
 				// A bowler with no scored games divides by zero here; with double arithmetic that
 				// yields NaN or infinity rather than an exception.
-				bower.ActualAverage = Math.Round(bower.Scratch/(double)bower.Games.Count(x => x.Scratch > 0), 2);
-				bower.Firstname = bowler.Firstname;
-				bower.Surname = bowler.Surname;
-				bower.Membership = bowler.Membership;
-				ret.Bowlers.Add(bower);
+				standing.ActualAverage = Math.Round(standing.Scratch/(double)standing.Games.Count(x => x.Scratch > 0), 2);
+				standing.Firstname = bowler.Firstname;
+				standing.Surname = bowler.Surname;
+				standing.Membership = bowler.Membership;
+				ret.Bowlers.Add(standing);
 			}
 
-			foreach (var bower in ret.Bowlers)
+			foreach (var standing in ret.Bowlers)
 			{
 				// A rank is one plus the number of bowlers strictly ahead, so tied bowlers share a
 				// rank. When genders are split, only bowlers of the same gender count.
 				if (objective.IsPointsBased == true)
-					bower.Rank = ret.Bowlers.Count(x => x.Points > bower.Points && (x.Gender == bower.Gender || !objective.IsGenderSplit)) + 1;
+					standing.Rank = ret.Bowlers.Count(x => x.Points > standing.Points && (x.Gender == standing.Gender || !objective.IsGenderSplit)) + 1;
 				else
-					bower.Rank = ret.Bowlers.Count(x => ((bower.Total > 0 && x.Total > 0) ? ((double)x.Total/((x.CarryGames ?? 0) + x.Games.Count(y=>y.Scratch > 0))) > ((double)bower.Total/((bower.CarryGames ?? 0) + bower.Games.Count(z=>z.Scratch>0))) : x.Total > bower.Total) && 
-																	 (x.Gender == bower.Gender || !objective.IsGenderSplit)) + 1;
+					standing.Rank = ret.Bowlers.Count(x => ((standing.Total > 0 && x.Total > 0) ? ((double)x.Total/((x.CarryGames ?? 0) + x.Games.Count(y=>y.Scratch > 0))) > ((double)standing.Total/((standing.CarryGames ?? 0) + standing.Games.Count(z=>z.Scratch>0))) : x.Total > standing.Total) && 
+																	 (x.Gender == standing.Gender || !objective.IsGenderSplit)) + 1;
 			}
-			foreach (var bower in ret.Bowlers)
+			foreach (var standing in ret.Bowlers)
 			{
 				// Flags bowlers whose rank is shared within their ranking group. Only these
 				// bowlers go through the tie-break below.
-				bower.IsRankEqual = ret.Bowlers.Count(x => x.Rank == bower.Rank && (x.Gender == bower.Gender || !objective.IsGenderSplit)) > 1;
+				standing.IsRankEqual = ret.Bowlers.Count(x => x.Rank == standing.Rank && (x.Gender == standing.Gender || !objective.IsGenderSplit)) > 1;
 			}
 			// Tied bowlers are separated by the scratch of their last game in list order. Each
 			// bowler with an equal total and a higher last game pushes this bowler down one place.
-			foreach(var bower in ret.Bowlers.Where(x => x.IsRankEqual && x.Games.Count>0))
+			foreach(var standing in ret.Bowlers.Where(x => x.IsRankEqual && x.Games.Count>0))
 			{
 				if (objective.IsGenderSplit)
-					bower.Rank += ret.Bowlers.Count(x => x.Total == bower.Total && x.Gender == bower.Gender && x.Games.Count> 0 && x.Games.Last().Scratch > bower.Games.Last().Scratch);
+					standing.Rank += ret.Bowlers.Count(x => x.Total == standing.Total && x.Gender == standing.Gender && x.Games.Count> 0 && x.Games.Last().Scratch > standing.Games.Last().Scratch);
 				else
-					bower.Rank += ret.Bowlers.Count(x => x.Total == bower.Total && x.Games.Count > 0 && x.Games.Last().Scratch > bower.Games.Last().Scratch);
+					standing.Rank += ret.Bowlers.Count(x => x.Total == standing.Total && x.Games.Count > 0 && x.Games.Last().Scratch > standing.Games.Last().Scratch);
 			}
 
 			return ret;
 		}
 
-		internal static void DeleteBowler(int p)
+		internal static void DeleteBowler(int bowlerId)
 		{
-			db.Games.DeleteAllOnSubmit(db.Games.Where(x=>x.BowlerId == p));
-			db.BowlerSquads.DeleteAllOnSubmit(db.BowlerSquads.Where(x=>x.BowlerId==p));
-			db.BowlerObjectives.DeleteAllOnSubmit(db.BowlerObjectives.Where(x=>x.BowlerId == p));
-			db.Bowlers.DeleteAllOnSubmit(db.Bowlers.Where(x=>x.BowlerId == p));
+			db.Games.DeleteAllOnSubmit(db.Games.Where(x=>x.BowlerId == bowlerId));
+			db.BowlerSquads.DeleteAllOnSubmit(db.BowlerSquads.Where(x=>x.BowlerId==bowlerId));
+			db.BowlerObjectives.DeleteAllOnSubmit(db.BowlerObjectives.Where(x=>x.BowlerId == bowlerId));
+			db.Bowlers.DeleteAllOnSubmit(db.Bowlers.Where(x=>x.BowlerId == bowlerId));
 			db.SubmitChanges();
 		}
 
-		internal static void DeleteObjective(int o)
+		internal static void DeleteObjective(int objectiveId)
 		{
 			// The objective row is deleted along with its squad links and the progression rules
 			// that start from it. Direct bowler entries are not removed here.
-			db.Objectives.DeleteOnSubmit(db.Objectives.Single(x=>x.ObjectiveId == o));
-			db.SquadObjectives.DeleteAllOnSubmit(db.SquadObjectives.Where(x=>x.ObjectiveId == o));
-			db.ProgressionRules.DeleteAllOnSubmit(db.ProgressionRules.Where(x => x.FromObjective == o));
+			db.Objectives.DeleteOnSubmit(db.Objectives.Single(x=>x.ObjectiveId == objectiveId));
+			db.SquadObjectives.DeleteAllOnSubmit(db.SquadObjectives.Where(x=>x.ObjectiveId == objectiveId));
+			db.ProgressionRules.DeleteAllOnSubmit(db.ProgressionRules.Where(x => x.FromObjective == objectiveId));
 			db.SubmitChanges();
 		}
 
@@ -1319,13 +1319,13 @@ namespace Simpler.Tenpin.Sprint
 		/// The squad is deleted with its links, entries, progression rules in either direction, and
 		/// games, all in one submit.
 		/// </summary>
-		internal static void DeleteSquad(int s)
+		internal static void DeleteSquad(int squadId)
 		{
-			db.SquadObjectives.DeleteAllOnSubmit(db.SquadObjectives.Where(x=>x.SquadId == s));
-			db.BowlerSquads.DeleteAllOnSubmit(db.BowlerSquads.Where(x=>x.SquadId==s));
-			db.ProgressionRules.DeleteAllOnSubmit(db.ProgressionRules.Where(x => x.ToSquad == s || x.FromSquad == s));
-			db.Squads.DeleteOnSubmit(db.Squads.Single(x=>x.SquadId==s));
-			db.Games.DeleteAllOnSubmit(db.Games.Where(x=>x.SquadId == s));
+			db.SquadObjectives.DeleteAllOnSubmit(db.SquadObjectives.Where(x=>x.SquadId == squadId));
+			db.BowlerSquads.DeleteAllOnSubmit(db.BowlerSquads.Where(x=>x.SquadId==squadId));
+			db.ProgressionRules.DeleteAllOnSubmit(db.ProgressionRules.Where(x => x.ToSquad == squadId || x.FromSquad == squadId));
+			db.Squads.DeleteOnSubmit(db.Squads.Single(x=>x.SquadId==squadId));
+			db.Games.DeleteAllOnSubmit(db.Games.Where(x=>x.SquadId == squadId));
 			db.SubmitChanges();
 		}
 	}
