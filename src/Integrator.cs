@@ -184,14 +184,14 @@ namespace Simpler.Tenpin.Sprint
 
                     // load comscore bowlers table and assign a primary key
                     // this is the only table format that will work with
-                    OleDbDataAdapter _adapter = new OleDbDataAdapter(new OleDbCommand("SELECT * FROM BOWLERS", dbf));
-                    DataTable s_bowlers = new DataTable();
-                    _adapter.Fill(s_bowlers);
+                    OleDbDataAdapter adapter = new OleDbDataAdapter(new OleDbCommand("SELECT * FROM BOWLERS", dbf));
+                    DataTable bowlerTable = new DataTable();
+                    adapter.Fill(bowlerTable);
                     // Gives each row a zero-based position. The lookups below still index rows by
                     // position directly.
-                    s_bowlers.Columns.Add("id");
+                    bowlerTable.Columns.Add("id");
                     int id = 0;
-                    foreach (System.Data.DataRow bowler in s_bowlers.Rows)
+                    foreach (System.Data.DataRow bowler in bowlerTable.Rows)
                     {
                         bowler["id"] = id++;
                     }
@@ -204,18 +204,18 @@ namespace Simpler.Tenpin.Sprint
                         // get the scratch score
                         var teamid = sqlreader["TEAM"].Int();
                         var wk = sqlreader["WEEK"].Int();
-                        var score = sqlreader["SCORE1"].IntN();
-                        var handicap = sqlreader["SCORE2"].IntN();
-                        var total = sqlreader["SCORE3"].IntN();
-                        var good_bowler = sqlreader["BOWLER"].Int();
+                        var score1 = sqlreader["SCORE1"].IntN();
+                        var score2 = sqlreader["SCORE2"].IntN();
+                        var score3 = sqlreader["SCORE3"].IntN();
+                        var bowlerNumber = sqlreader["BOWLER"].Int();
                         // match the source to the destination
                         // essentially, foreach comscore player who has a score
                         // match the player by membership id and store the score
-                        if (good_bowler >= 1 && teamid >= 1)
+                        if (bowlerNumber >= 1 && teamid >= 1)
                         {
                             // BOWLER is a 1-based position in the bowlers table as Jet returned
                             // it. A value past the last row throws and ends the read.
-                            var bowler = s_bowlers.Rows[good_bowler - 1];
+                            var bowler = bowlerTable.Rows[bowlerNumber - 1];
 
                             // The membership number is kept in the scoring system's ADDRESS3
                             // column. SingleOrDefault throws when two squad bowlers share an id,
@@ -227,7 +227,7 @@ namespace Simpler.Tenpin.Sprint
                                 // points read numbers them.
                                 var firstgame = (wk - (squadbowler.SquadFirstRound - 1)) + (wk - squadbowler.SquadFirstRound);
                                 // Check & update 1st, 2nd & 3rd game scores
-                                foreach (var column in new[] { score, handicap, total })
+                                foreach (var column in new[] { score1, score2, score3 })
                                 {
                                     if (column != null)
                                     {
@@ -316,27 +316,27 @@ namespace Simpler.Tenpin.Sprint
                 {
                     dbf.Open();
 
-                    OleDbDataAdapter _adapter = new OleDbDataAdapter(new OleDbCommand("SELECT * FROM BOWLERS", dbf));
-                    DataTable s_bowlers = new DataTable();
-                    _adapter.Fill(s_bowlers);
-                    s_bowlers.Columns.Add("id");
+                    OleDbDataAdapter adapter = new OleDbDataAdapter(new OleDbCommand("SELECT * FROM BOWLERS", dbf));
+                    DataTable bowlerTable = new DataTable();
+                    adapter.Fill(bowlerTable);
+                    bowlerTable.Columns.Add("id");
                     int id = 0;
-                    foreach (System.Data.DataRow bowler in s_bowlers.Rows)
+                    foreach (System.Data.DataRow bowler in bowlerTable.Rows)
                     {
                         bowler["id"] = id++;
                     }
-                    DataTable s_schedule = new DataTable();
-                    _adapter.SelectCommand = new OleDbCommand() { CommandText = "SELECT * FROM SCHEDULE", Connection = dbf };
-                    _adapter.Fill(s_schedule);
-                    s_schedule.Columns.Add("id");
-                    s_schedule.Columns.Add("lane");
+                    DataTable scheduleTable = new DataTable();
+                    adapter.SelectCommand = new OleDbCommand() { CommandText = "SELECT * FROM SCHEDULE", Connection = dbf };
+                    adapter.Fill(scheduleTable);
+                    scheduleTable.Columns.Add("id");
+                    scheduleTable.Columns.Add("lane");
                     id = 0;
                     // Lanes restart at zero each time the week number changes. The schedule rows
                     // must therefore come grouped by week, or the lane numbers restart partway
                     // through a week.
                     int lanecounter = 0;
                     int weekcounter = 0;
-                    foreach (DataRow game in s_schedule.Rows)
+                    foreach (DataRow game in scheduleTable.Rows)
                     {
                         int? weeknum = game["week"].IntN();
                         if (weeknum != null)
@@ -481,16 +481,16 @@ namespace Simpler.Tenpin.Sprint
                                 // get the scratch score
                                 var teamid = sqlreader["TEAM"].Int();
                                 var wk = sqlreader["WEEK"].Int();
-                                var score = sqlreader["SCORE1"].IntN();
-                                var handicap = sqlreader["SCORE2"].IntN();
-                                var total = sqlreader["SCORE3"].IntN();
-                                var good_bowler = sqlreader["BOWLER"].Int();
+                                var score1 = sqlreader["SCORE1"].IntN();
+                                var score2 = sqlreader["SCORE2"].IntN();
+                                var score3 = sqlreader["SCORE3"].IntN();
+                                var bowlerNumber = sqlreader["BOWLER"].Int();
                                 // match the source to the destination
                                 // essentially, foreach comscore player who has a score
                                 // match the player by membership id and store the score
-                                if (good_bowler >= 1 && teamid >= 1)
+                                if (bowlerNumber >= 1 && teamid >= 1)
                                 {
-                                    var bowler = s_bowlers.Rows[good_bowler - 1];
+                                    var bowler = bowlerTable.Rows[bowlerNumber - 1];
 
                                     var squadbowler = bowlerGamesList.SingleOrDefault(x => x.BowlerId == bowler["ADDRESS3"].Int());
                                     if (squadbowler != null)
@@ -536,48 +536,48 @@ namespace Simpler.Tenpin.Sprint
                                         var firstgame = (wk - (start_round - 1)) + (wk - start_round);
 
                                         // Check & update 1st, 2nd & 3rd game scores
-                                        if (score != null)
+                                        if (score1 != null)
                                         {
                                             var g = squadbowler.Games.SingleOrDefault(x => x.GameNo == firstgame);
                                             // The game's points are 1 for a win, .5 for a tie and 0
                                             // for a loss against the opponent's game in the same
                                             // column. They are recomputed on every read, so an
                                             // opponent's later score settles them.
-                                            double points = score > oppscore1 ? 1 : score == oppscore1 ? .5 : 0;
+                                            double points = score1 > oppscore1 ? 1 : score1 == oppscore1 ? .5 : 0;
                                             if (g != null)
                                             {
-                                                if (g.Scratch != score || (isPoints && g.Points != points))
+                                                if (g.Scratch != score1 || (isPoints && g.Points != points))
                                                 {
                                                     scorechanges.Add(g);
-                                                    g.Scratch = score;
+                                                    g.Scratch = score1;
                                                     g.Points = points;
                                                 }
                                             }
                                         }
-                                        if (handicap != null)
+                                        if (score2 != null)
                                         {
                                             var g = squadbowler.Games.SingleOrDefault(x => x.GameNo == firstgame + 1);
-                                            double points = handicap > oppscore2 ? 1 : handicap == oppscore2 ? .5 : 0;
+                                            double points = score2 > oppscore2 ? 1 : score2 == oppscore2 ? .5 : 0;
                                             if (g != null)
                                             {
-                                                if (g.Scratch != handicap || (isPoints && g.Points != points))
+                                                if (g.Scratch != score2 || (isPoints && g.Points != points))
                                                 {
                                                     scorechanges.Add(g);
-                                                    g.Scratch = handicap;
+                                                    g.Scratch = score2;
                                                     g.Points = points;
                                                 }
                                             }
                                         }
-                                        if (total != null)
+                                        if (score3 != null)
                                         {
                                             var g = squadbowler.Games.SingleOrDefault(x => x.GameNo == firstgame + 2);
-                                            double points = total > oppscore3 ? 1 : total == oppscore3 ? .5 : 0;
+                                            double points = score3 > oppscore3 ? 1 : score3 == oppscore3 ? .5 : 0;
                                             if (g != null)
                                             {
-                                                if (g.Scratch != total || (isPoints && g.Points != points))
+                                                if (g.Scratch != score3 || (isPoints && g.Points != points))
                                                 {
                                                     scorechanges.Add(g);
-                                                    g.Scratch = total;
+                                                    g.Scratch = score3;
                                                     g.Points = points;
                                                 }
                                             }
