@@ -57,11 +57,11 @@ namespace Simpler.Tenpin.Sprint
 
         internal void ObjectiveResult(int oId)
         {
-            var d = DataService.GetObjectiveStandings(oId);
+            var standings = DataService.GetObjectiveStandings(oId);
             // With SplitGenders the rows are grouped by gender first and ranked within each group;
             // otherwise the gender key is a constant 0 and only Rank orders them.
-            var operations = d.Bowlers.OrderBy(x => d.SplitGenders ? x.Gender : 0).ThenBy(x => x.Rank).ToList();
-            var objectiveResults = ConvertForStandings(operations, d);
+            var bowlers = standings.Bowlers.OrderBy(x => standings.SplitGenders ? x.Gender : 0).ThenBy(x => x.Rank).ToList();
+            var objectiveResults = ConvertForStandings(bowlers, standings);
 
             bool result = DoReport(objectiveResults, "ObjectiveStandings");
             if (result)
@@ -72,13 +72,13 @@ namespace Simpler.Tenpin.Sprint
             // Id becomes the default file name in the export dialogs, so it is set only once and a
             // later report on the same control keeps the first title.
             if (this.Id == null)
-                Id = d.Title;
+                Id = standings.Title;
         }
         internal void ObjectiveResultLS(int oId)
         {
-            var d = DataService.GetObjectiveStandings(oId);
-            var operations = d.Bowlers.OrderBy(x => d.SplitGenders ? x.Gender : 0).ThenBy(x => x.Rank).ToList();
-            var objectiveResults = ConvertForStandings(operations, d);
+            var standings = DataService.GetObjectiveStandings(oId);
+            var bowlers = standings.Bowlers.OrderBy(x => standings.SplitGenders ? x.Gender : 0).ThenBy(x => x.Rank).ToList();
+            var objectiveResults = ConvertForStandings(bowlers, standings);
 
             bool result = DoReport(objectiveResults, "ObjectiveStandingsMP");
             if (result)
@@ -87,7 +87,7 @@ namespace Simpler.Tenpin.Sprint
                 RefreshView();
             }
             if (this.Id == null)
-                Id = d.Title;
+                Id = standings.Title;
         }
         internal void MatchplayDrawMale()
         {
@@ -133,9 +133,9 @@ namespace Simpler.Tenpin.Sprint
         internal void MaleMatchplayResult()
         {
             // This always uses objective 2 and the match-play layout.
-            var d = DataService.GetObjectiveStandings(2);
-            var operations = d.Bowlers.OrderBy(x => d.SplitGenders ? x.Gender : 0).ThenBy(x => x.Rank).ToList();
-            var objectiveResults = ConvertForStandings(operations, d);
+            var standings = DataService.GetObjectiveStandings(2);
+            var bowlers = standings.Bowlers.OrderBy(x => standings.SplitGenders ? x.Gender : 0).ThenBy(x => x.Rank).ToList();
+            var objectiveResults = ConvertForStandings(bowlers, standings);
 
             bool result = DoReport(objectiveResults, "ObjectiveStandingsMP");
             if (result)
@@ -144,7 +144,7 @@ namespace Simpler.Tenpin.Sprint
                 RefreshView();               
             }
             if (this.Id == null)
-                Id = d.Title;
+                Id = standings.Title;
         }
 
         internal void MatchplayDrawFemale()

@@ -65,9 +65,9 @@ namespace Simpler.Tenpin.Sprint
         internal void LaneCards(int squad)
         {
             ConcurrentDictionary<int, ConcurrentQueue<object>> dict = new ConcurrentDictionary<int, ConcurrentQueue<object>>();
-            var sq = DataService.GetSquad((int)squad);
+            var sq = DataService.GetSquad(squad);
             Id = sq.Title;
-            var gs = DataService.GetSquadCards((int)squad).OrderBy(x => x.Lane).ThenBy(x => x.GameNo).ThenBy(x => x.Bowler);
+            var gs = DataService.GetSquadCards(squad).OrderBy(x => x.Lane).ThenBy(x => x.GameNo).ThenBy(x => x.Bowler);
 
             // A card covers a lane pair, keyed by its odd lane: lane 3 covers lanes 3 and 4. An
             // even lane with no odd partner in the data gets no card.
@@ -141,9 +141,9 @@ namespace Simpler.Tenpin.Sprint
         internal void MatchCards(int squad)
         {
             ConcurrentDictionary<int, ConcurrentQueue<object>> dict = new ConcurrentDictionary<int, ConcurrentQueue<object>>();
-            var sq = DataService.GetSquad((int)squad);
+            var sq = DataService.GetSquad(squad);
             Id = sq.Title;
-            var gs = DataService.GetSquadMatchCards((int)squad).OrderBy(x => x.Lane).ThenBy(x => x.GameNo).ThenBy(x => x.Bowler);
+            var gs = DataService.GetSquadMatchCards(squad).OrderBy(x => x.Lane).ThenBy(x => x.GameNo).ThenBy(x => x.Bowler);
 
             gs.Select(x => x.Lane).Where(x => x % 2 != 0).Distinct().AsParallel().ForAll((l) =>
             {
@@ -201,9 +201,8 @@ namespace Simpler.Tenpin.Sprint
             // This draw is always built from squad 5, and the male draw from squad 4, whatever
             // squad is selected elsewhere.
             var squadno = 5;
-            ConcurrentDictionary<int, ConcurrentBag<object>> dict = new ConcurrentDictionary<int, ConcurrentBag<object>>();
-            var sq = DataService.GetSquad((int)squadno);
-            var gs = DataService.GetSquadMatchCards((int)squadno).OrderBy(x => x.Lane).ThenBy(x => x.GameNo).ThenBy(x => x.Bowler);
+            var sq = DataService.GetSquad(squadno);
+            var gs = DataService.GetSquadMatchCards(squadno).OrderBy(x => x.Lane).ThenBy(x => x.GameNo).ThenBy(x => x.Bowler);
             ObservableCollection<object> results = new ObservableCollection<object>();
             // The sheet is grouped by bowler name in order, with one row per game that bowler
             // plays.
@@ -229,9 +228,8 @@ namespace Simpler.Tenpin.Sprint
         internal void MatchPersonalDrawMale()
         {
             var squadno = 4;
-            ConcurrentDictionary<int, ConcurrentBag<object>> dict = new ConcurrentDictionary<int, ConcurrentBag<object>>();
-            var sq = DataService.GetSquad((int)squadno);
-            var gs = DataService.GetSquadMatchCards((int)squadno).OrderBy(x => x.Lane).ThenBy(x => x.GameNo).ThenBy(x => x.Bowler);
+            var sq = DataService.GetSquad(squadno);
+            var gs = DataService.GetSquadMatchCards(squadno).OrderBy(x => x.Lane).ThenBy(x => x.GameNo).ThenBy(x => x.Bowler);
             ObservableCollection<object> results = new ObservableCollection<object>();
             foreach (var bowler in gs.Select(x => x.Bowler).Distinct().OrderBy(x => x))
             {

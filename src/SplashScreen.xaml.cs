@@ -17,7 +17,7 @@ namespace Simpler.Tenpin.Sprint
     {
         #region Members
 
-        Stopwatch s = new Stopwatch();
+        Stopwatch stopwatch = new Stopwatch();
         BackgroundWorker worker = new BackgroundWorker();
         BackgroundWorker loader = new BackgroundWorker();
 
@@ -53,7 +53,7 @@ namespace Simpler.Tenpin.Sprint
         void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             //Clean up backgroundworker
-            s = null;
+            stopwatch = null;
 
             //Update cursor
             this.Cursor = Cursors.Arrow;
@@ -70,15 +70,15 @@ namespace Simpler.Tenpin.Sprint
         void worker_DoWork(object sender, DoWorkEventArgs e)
         {
             //Start
-            s.Start();
+            stopwatch.Start();
 
             //Load events
-            var events1 = DataService.ListEvents();
+            var events = DataService.ListEvents();
 
             //Handle
             this.Dispatcher.Invoke(new Action(() => {
                 //Assigns the events to the drop down
-                champList.ItemsSource = events1.OrderByDescending(x => x.Start);
+                champList.ItemsSource = events.OrderByDescending(x => x.Start);
                 champList.DisplayMemberPath = "Title";
 
                 //Unhide the combo
@@ -132,9 +132,9 @@ namespace Simpler.Tenpin.Sprint
                 if (champList.SelectedItem != null)
                 {
                     //Get the slected file
-                    var event1 = (champList.SelectedItem as SelectableEvent).File;
+                    var eventFile = (champList.SelectedItem as SelectableEvent).File;
                     this.Cursor = Cursors.Wait;
-                    DataService.OpenFile(event1.FullName);
+                    DataService.OpenFile(eventFile.FullName);
                     load = true;
                 }
             }));
@@ -184,13 +184,13 @@ namespace Simpler.Tenpin.Sprint
                             file.Extract(target);
 
                             //Load events
-                            var events1 = DataService.ListEvents();
+                            var events = DataService.ListEvents();
                             // This handler already runs on the UI thread, so Invoke here runs the
                             // action straight away; unlike the startup list, this one is not
                             // sorted.
                             this.Dispatcher.Invoke(new Action(() => {
                                 //Assigns the events to the drop down
-                                champList.ItemsSource = events1;
+                                champList.ItemsSource = events;
                                 champList.DisplayMemberPath = "Title";
 
                                 //Unhide the combo
@@ -219,9 +219,9 @@ namespace Simpler.Tenpin.Sprint
                 if (champList.SelectedItem != null)
                 {
                     //Get the slected file
-                    var event1 = (champList.SelectedItem as SelectableEvent).File;
+                    var eventFile = (champList.SelectedItem as SelectableEvent).File;
                     this.Cursor = Cursors.Wait;
-                    DataService.CloneFile(event1.FullName);
+                    DataService.CloneFile(eventFile.FullName);
                     load = true;
                 }
             }));

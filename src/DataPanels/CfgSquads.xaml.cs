@@ -218,16 +218,16 @@ namespace Simpler.Tenpin.Sprint.DataPanels
       // no longer selected is removed from them.
       if (e.PropertyName != "SelectedItems" || !isLoaded) return;
       var mb = (MultiComboBox)sender;
-      var x = (SquadViewModel)((FrameworkElement)mb).DataContext;
-      if (x == null) return;
+      var squad = (SquadViewModel)mb.DataContext;
+      if (squad == null) return;
       // Every selected objective is added on each change. Already-linked objectives are added
       // again, so the result depends on how Objectives handles duplicates.
       foreach (int objectiveId in mb.SelectedItems)
-        x.Objectives.Add(objectiveId);
+        squad.Objectives.Add(objectiveId);
       // ToList takes a snapshot first, because removing from Objectives while enumerating it
       // directly would throw.
-      foreach (var objectiveId in x.Objectives.Where(objectiveId => !mb.SelectedItems.Contains(objectiveId)).ToList())
-        x.Objectives.Remove(objectiveId);
+      foreach (var objectiveId in squad.Objectives.Where(objectiveId => !mb.SelectedItems.Contains(objectiveId)).ToList())
+        squad.Objectives.Remove(objectiveId);
     }
 
     private void remove_MouseDown(object sender, MouseButtonEventArgs e)

@@ -59,7 +59,7 @@ namespace Simpler.Tenpin.Sprint.DataPanels
             // themselves, and nothing is saved when stepping back.
             if (step1.Visibility == System.Windows.Visibility.Visible)
             {
-                (step1).DoSave();
+                step1.DoSave();
                 step1.Visibility = System.Windows.Visibility.Collapsed;
                 step2.Visibility = System.Windows.Visibility.Visible;
             }

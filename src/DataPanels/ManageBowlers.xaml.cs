@@ -57,8 +57,8 @@ namespace Simpler.Tenpin.Sprint.DataPanels
         {
             // Refreshing the provider calls GetSquads again, so the squad combo shows current
             // squads.
-            var cvs = this.mainGrid.FindResource("squads") as System.Windows.Data.ObjectDataProvider;
-            cvs.Refresh();
+            var provider = this.mainGrid.FindResource("squads") as System.Windows.Data.ObjectDataProvider;
+            provider.Refresh();
         }
 
         private void import_click(object sender, RoutedEventArgs e)

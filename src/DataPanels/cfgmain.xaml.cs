@@ -58,11 +58,11 @@ namespace Simpler.Tenpin.Sprint.DataPanels
                 // not show the underlying cause.
                 var sb = new StringBuilder();
                 sb.AppendLine("- " + ex.Message);
-                var ex2 = ex.InnerException;
-                while (ex2!=null)
+                var inner = ex.InnerException;
+                while (inner!=null)
                 {
-                    sb.AppendLine("- " + ex2.Message);
-                    ex2 = ex2.InnerException;
+                    sb.AppendLine("- " + inner.Message);
+                    inner = inner.InnerException;
                 }
                 MessageBox.Show("Unfortunately, an error has occurred and your settings are NOT saved. The error message is:\n" + sb);
             }
@@ -70,28 +70,28 @@ namespace Simpler.Tenpin.Sprint.DataPanels
 
         private void Restore_Click(object sender, RoutedEventArgs e)
         {
-            var OpenFileDialog = new OpenFileDialog
+            var openDialog = new OpenFileDialog
             {
                 AddExtension = true,
                 DefaultExt = ".zip",
                 Filter = "Zip files (*.zip)|*.zip|All files (*.*)|*.*"
             };
-            if (OpenFileDialog.ShowDialog() == true && !string.IsNullOrEmpty(OpenFileDialog.FileName))
+            if (openDialog.ShowDialog() == true && !string.IsNullOrEmpty(openDialog.FileName))
             {
-                var z = new C1ZipFile(OpenFileDialog.FileName);
-               foreach(var ze in z.Entries)
+                var zip = new C1ZipFile(openDialog.FileName);
+               foreach(var entry in zip.Entries)
                 {
                    // Any entry whose name contains .sdf is a candidate. Each one is confirmed
                    // separately, and the first confirmed restore ends the loop.
-                   if (ze.FileName.Contains(".sdf"))
+                   if (entry.FileName.Contains(".sdf"))
                    {
-                       var target = String.Format("{0}\\{1}", DataService.DBPATH, ze.FileName);
+                       var target = String.Format("{0}\\{1}", DataService.DBPATH, entry.FileName);
                        // Entries whose names resolve outside DBPATH, for example through ..
                        // segments, are skipped before anything is written.
                        if (!IsInsideFolder(DataService.DBPATH, target)) continue;
                        if (MessageBox.Show("Warning: Restoring a database will overwrite existing data. Are you sure?", "Confirm Restore", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                         {
-                            ze.Extract(target);
+                            entry.Extract(target);
                             MessageBox.Show("Restore Completed, Please restart to load your restored database");
                             return;
                         }

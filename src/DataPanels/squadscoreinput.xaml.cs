@@ -17,7 +17,7 @@ namespace Simpler.Tenpin.Sprint.DataPanels
         /// <summary>
         /// Private member holding the squadId.
         /// </summary>
-        private int squad;
+        private int squadId;
 
         /// <summary>
         /// Private member holding the bowlers collection.
@@ -35,7 +35,7 @@ namespace Simpler.Tenpin.Sprint.DataPanels
         /// <param name="squadId">Id of the squad.</param>
         public SquadScoreInput(int squadId)
         {
-            this.squad = squadId;
+            this.squadId = squadId;
             this.InitializeComponent();
 
             this.Loaded += this.SquadScoreInput_Loaded;
@@ -50,7 +50,7 @@ namespace Simpler.Tenpin.Sprint.DataPanels
         private void DataService_OnScoresAdded(ScoresAddedEventArgs args)
         {
             // check is squad within the scope of the update
-            if (!args.SquadIds.Contains(this.squad))
+            if (!args.SquadIds.Contains(this.squadId))
             {
                 // Updates that do not name this squad are ignored.
                 return;
@@ -67,7 +67,7 @@ namespace Simpler.Tenpin.Sprint.DataPanels
                 {
                     // DirtySubscription must follow every reload so the new game objects are
                     // tracked and the dirty list starts empty.
-                    this.detailGrid.ItemsSource = this.Bowlers = DataService.GetBowlerGamesInSquad(this.squad);
+                    this.detailGrid.ItemsSource = this.Bowlers = DataService.GetBowlerGamesInSquad(this.squadId);
                     this.DirtySubscription();
                 }
 
@@ -81,14 +81,14 @@ namespace Simpler.Tenpin.Sprint.DataPanels
         {
             // Only a membership change in this squad reloads this panel. Invoke marshals to the UI
             // thread because the event may come from another thread.
-            if (squadId != this.squad)
+            if (squadId != this.squadId)
             {
                 return;
             }
 
             this.Dispatcher.Invoke(() =>
             {
-                this.detailGrid.ItemsSource = this.Bowlers = DataService.GetBowlerGamesInSquad(this.squad);
+                this.detailGrid.ItemsSource = this.Bowlers = DataService.GetBowlerGamesInSquad(this.squadId);
                 this.DirtySubscription();
             });
         }
@@ -105,7 +105,7 @@ namespace Simpler.Tenpin.Sprint.DataPanels
             {
                 // Only the first load fetches data. Later Loaded events, such as when the tab is
                 // re-activated in the docking window, keep the current collection and its edits.
-                this.detailGrid.ItemsSource = this.Bowlers = DataService.GetBowlerGamesInSquad(this.squad);
+                this.detailGrid.ItemsSource = this.Bowlers = DataService.GetBowlerGamesInSquad(this.squadId);
                 this.DirtySubscription();
             }
 
@@ -113,7 +113,7 @@ namespace Simpler.Tenpin.Sprint.DataPanels
             // columns were already set.
             try
             {
-                SquadViewModel squad = DataService.GetSquad(this.squad);
+                SquadViewModel squad = DataService.GetSquad(this.squadId);
 
                 // match play
                 this.detailGrid.Columns.Where(x => x.Name.StartsWith("Bonus") && !squad.IsMatchplay).ToList().ForEach(c => c.Visibility = Visibility.Collapsed);
@@ -183,7 +183,7 @@ namespace Simpler.Tenpin.Sprint.DataPanels
         {
             // Reloading from the data service discards local edits, and DirtySubscription resets
             // the dirty list and indicator.
-            this.Bowlers = DataService.GetBowlerGamesInSquad(this.squad);
+            this.Bowlers = DataService.GetBowlerGamesInSquad(this.squadId);
             this.detailGrid.ItemsSource = this.Bowlers;
             this.DirtySubscription();
         }

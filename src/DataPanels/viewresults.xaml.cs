@@ -85,8 +85,8 @@ namespace Simpler.Tenpin.Sprint.DataPanels
         {
             // Refreshing the provider reloads the objective list. Selecting index 0 then raises
             // SelectionChanged, which redraws the results.
-            var table = this.FindResource("objectives") as System.Windows.Data.ObjectDataProvider;
-            table.Refresh();
+            var provider = this.FindResource("objectives") as System.Windows.Data.ObjectDataProvider;
+            provider.Refresh();
 
             if (this.objList.Items.Count > 0)
             {

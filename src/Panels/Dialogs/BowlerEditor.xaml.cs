@@ -22,7 +22,7 @@ namespace Simpler.Tenpin.Sprint.Panels.Dialogs
         {
             // The dialog edits a clone, so cancelling leaves the caller's item unchanged; only
             // Save persists the copy.
-            bowler = Cloner<ViewModels.BowlerViewModel>.Clone(item); ;
+            bowler = Cloner<ViewModels.BowlerViewModel>.Clone(item);
             squads = DataService.GetSquads().OrderBy(x => x.Start).ToList();
             objectives = DataService.GetObjectives().OrderBy(x => x.Title).ToList();
             
